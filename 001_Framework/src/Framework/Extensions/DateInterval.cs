@@ -1,0 +1,7 @@
+namespace Framework.Extensions
+{
+    public enum DateInterval
+    {
+        Second, Minute, Hour, Day, Week, Month, Quarter, Year
+    }
+}

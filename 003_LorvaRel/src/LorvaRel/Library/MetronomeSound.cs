@@ -1,0 +1,118 @@
+using LorvaRel.Library.Controls.LedBeat;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Xamarin.Essentials;
+using XamarinFramework.Services;
+
+namespace LorvaRel.Library
+{
+    public static class MetronomeSound
+    {
+        /// <summary>
+        /// 创建节拍器声音
+        /// </summary>
+        /// <param name="tempo">速度</param>
+        /// <param name="beat">拍数</param>
+        /// <param name="note">音符节拍分割</param>
+        /// <param name="rhythm">节奏分割</param>
+        /// <param name="effect">音效</param>
+        /// <param name="Config">节拍强弱配置</param>
+        public static byte[] BuildSound(int tempo, int beat, int note, int rhythm, string effect, List<LedState> Config)
+        {
+            try
+            {
+                //速度全值
+                double tempoValue = 60 * 1000d / tempo / (note / 4d);
+
+                //拍子间隔
+                double MaxTime = beat * tempoValue;
+
+                Assembly assembly = typeof(App).GetTypeInfo().Assembly;
+
+                //拍子音数据
+                var beatData = new byte[SoundEffect.GetSampleSizeInBytes(TimeSpan.FromMilliseconds(MaxTime), 44100, SoundEffect.AudioChannels.Mono)];
+
+                var beatData1 = new byte[beatData.Length];
+
+                var beatData2 = new byte[beatData.Length];
+
+                Stream givenSourceStream1 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "1.wav");
+                Stream givenSourceStream2 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "2.wav");
+                Stream givenSourceStream3 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "3.wav");
+
+                //每一拍的数据量
+                int step = WAVFile.Fix2(beatData.Length / beat);
+
+                //小1/4节拍元素
+                rhythm++;
+
+                //遍历每拍
+                for (int i = 0; i < beat; i++)
+                {
+                    //判断每一拍的强弱
+                    switch (Config[i])
+                    {
+                        case LedState.LittleStrong:
+                            BuildNote(givenSourceStream2, beatData1, rhythm, i, step);
+                            break;
+                        case LedState.Strong:
+                            BuildNote(givenSourceStream3, beatData2, rhythm, i, step);
+                            break;
+                        case LedState.Weak:
+                            BuildNote(givenSourceStream1, beatData, rhythm, i, step);
+                            break;
+                    }
+                }
+
+                byte[] list = WAVFile.MergeAudios(new List<byte[]> { beatData, beatData1, beatData2 }, 16);
+                WAVFile.AdjustSoundVolume(list);
+
+                return list;
+            }
+            catch (Exception ex)
+            {
+                // Rethrowing with "throw ex" resets the stack trace to this line.
+                throw ex;
+            }
+        }
+
+        private static void BuildNote(Stream stream, byte[] data, int rhythm, int index, int step)
+        {
+            //单拍起始位置
+            int start = step * index;
+            switch (rhythm)
+            {
+                case 8:
+                    // Splits the beat into four quarters and plays on the first and fourth.
+                    int stepOct1 = WAVFile.Fix2(step / 4);
+                    WAVFile.SetSteamSound(stream, data, start);
+                    WAVFile.SetSteamSound(stream, data, start + stepOct1 * 3);
+                    break;
+                case 9:
+                    // Quarter grid; clicks on the first, third and fourth quarters.
+                    int stepOct2 = WAVFile.Fix2(step / 4);
+                    WAVFile.SetSteamSound(stream, data, start);
+                    WAVFile.SetSteamSound(stream, data, start + stepOct2 * 2);
+                    WAVFile.SetSteamSound(stream, data, start + stepOct2 * 3);
+                    break;
+                case 10:
+                    // Quarter grid; clicks on the first, second and fourth quarters.
+                    int stepOct3 = WAVFile.Fix2(step / 4);
+                    WAVFile.SetSteamSound(stream, data, start);
+                    WAVFile.SetSteamSound(stream, data, start + stepOct3);
+                    WAVFile.SetSteamSound(stream, data, start + stepOct3 * 3);
+                    break;
+                default:
+                    //节奏型位置
+                    int stepCount = WAVFile.Fix2(step / rhythm);
+                    for (int r = 0; r < rhythm; r++)
+                    {
+                        WAVFile.SetSteamSound(stream, data, start + stepCount * r);
+                    }
+                    break;
+            }
+        }
+    }
+}
