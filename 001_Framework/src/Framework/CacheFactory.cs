@@ -428,13 +428,9 @@ namespace Framework
         public static string BuildKey(this Type obj, string subKey = "")
         {
             StringBuilder result = new StringBuilder();
-            // The map is cleared on every call, so the lookup below never hits and
-            // cache.BuildKey(obj.Name) runs each time. This also drops the Description-based keys
-            // loaded by GetKeys.
-            KeyMapper.Clear();
-            // Only the dictionary key is read, and it equals obj.Name, so any mapped value is
-            // never used.
-            var mainKey = KeyMapper.FirstOrDefault(s => s.Key == obj.Name).Key;
+            // The key mapped to the type's name, including Description-based keys loaded by
+            // GetKeys, is used when there is one.
+            var mainKey = KeyMapper.FirstOrDefault(s => s.Key == obj.Name).Value;
             if (mainKey == null)
             {
                 mainKey = cache.BuildKey(obj.Name);

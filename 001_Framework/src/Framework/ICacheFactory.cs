@@ -170,7 +170,7 @@ namespace Framework {
 		/// <param name="page"></param>
 		/// <param name="pagesize"></param>
 		/// <returns></returns>
-		(long,string[]) PagedList(string key,int page,int pagesize);
+		(long Count,string[] Data) PagedList(string key,int page,int pagesize);
 		#endregion Paged
 	}
 }

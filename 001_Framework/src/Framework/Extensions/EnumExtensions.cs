@@ -72,7 +72,7 @@ namespace Framework.Extensions
             // it.
             var attr = e.GetFields().Where(s => s.Name != "value__" && (int)Enum.Parse(e, s.Name) == value).FirstOrDefault();
 
-            if (attr != null && attr.GetCustomAttributes(typeof(GroupEnum), true).FirstOrDefault() is DescriptionAttribute desAttr)
+            if (attr != null && attr.GetCustomAttributes(typeof(DescriptionAttribute), true).FirstOrDefault() is DescriptionAttribute desAttr)
             {
                 return desAttr.Description;
             }
@@ -147,7 +147,7 @@ namespace Framework.Extensions
 
         public static List<TextValue> ListItemByNameValue(this Type e,string groupName)
         {
-            return e.GetFields().Where(s => s.Name != "value__").Select(s =>
+            return e.GetFields().Where(s => s.Name != "value__" && s.GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().Any(x => x.Group == groupName)).Select(s =>
                         new TextValue() { Text = s.Name, Value = ((int)Enum.Parse(e, s.Name)).ToString() })
                         .Where(s => !string.IsNullOrEmpty(s.Text)).ToList();
         }

@@ -80,7 +80,7 @@ namespace Framework.Extensions
             {
                 // A new HttpClient is created for each call so that per-call headers stay
                 // isolated.
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     // entity.ToJson() runs before anything is sent. A serialization error lands in
@@ -118,7 +118,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     // A null entity makes StringContent throw, and that ends up here in the catch.
@@ -150,7 +150,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     // A null dictionary throws here. Keys and values are form-url-encoded in
@@ -183,7 +183,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
 
@@ -218,7 +218,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
 
@@ -310,7 +310,7 @@ namespace Framework.Extensions
         /// <param name="httpExceptionAction">http出错处理委托,例如500,401错误</param>
         /// <param name="exceptionAction">报错处理委托,所有http错误.http返回类型 解析错误统一处理</param>
         /// <param name="header">http头属性</param>
-        public static TResult PostJson<TEntity, TResult>(string url, TEntity entity, string baseUrl = "", Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null, Dictionary<string, string> header = null)
+        public static TResult PostJson<TEntity, TResult>(this string url, TEntity entity, string baseUrl = "", Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null, Dictionary<string, string> header = null)
         {
             try
             {
@@ -510,7 +510,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
 
@@ -627,7 +627,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     GetAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0,
@@ -655,7 +655,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     // The query string is appended after the base url is joined, so param must be
@@ -818,7 +818,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     DeleteAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)),
@@ -846,7 +846,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
 
@@ -1013,7 +1013,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     var httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
@@ -1046,7 +1046,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     var httpContent = new StringContent(entity, Encoding.UTF8, contentType);
@@ -1079,7 +1079,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
                     var httpContent = new FormUrlEncodedContent(entity);
@@ -1110,7 +1110,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
 
@@ -1141,7 +1141,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = new HttpClient())
+                var client = new HttpClient();
                 {
                     BuildHeader(client, header);
 
@@ -1406,6 +1406,9 @@ namespace Framework.Extensions
 
         private static string BuildUrl(string url, string baseUrl)
         {
+            // An absolute url is already whole and is used as it is.
+            if (Uri.IsWellFormedUriString(url, UriKind.Absolute))
+                return url;
             // Null or "" (the default for every public method) means the address from Init is
             // used.
             if (string.IsNullOrEmpty(baseUrl))
@@ -1728,7 +1731,7 @@ namespace Framework.Extensions
         {
             // Every caller in this class passes null for all three delegates, so the static
             // ExceptionAction from Init is the only handler reached here.
-            if (httpExceptionAction != null)
+            if (exceptionAction != null)
             {
                 exceptionAction(ex);
             }

@@ -99,7 +99,7 @@ namespace Framework.Extensions
             {
                 // A new client comes from the factory on every call, so headers added below affect
                 // only this request.
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     StringContent httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
@@ -141,7 +141,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     StringContent httpContent = new StringContent(entity, Encoding.UTF8, contentType);
@@ -179,7 +179,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     FormUrlEncodedContent httpContent = new FormUrlEncodedContent(entity);
@@ -217,7 +217,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     StreamContent httpContent = new StreamContent(entity);
@@ -255,7 +255,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     ByteArrayContent httpContent = new ByteArrayContent(entity);
@@ -593,7 +593,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     // This is added after BuildHeader, so it sits beside any Accept values from
@@ -754,7 +754,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     GetAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
@@ -791,7 +791,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     // The chained BuildUrl(param) is an extension not defined in this class. It
@@ -991,7 +991,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     DeleteAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
@@ -1028,7 +1028,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     DeleteAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
@@ -1231,7 +1231,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     StringContent httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
@@ -1275,7 +1275,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     StringContent httpContent = new StringContent(entity, Encoding.UTF8, contentType);
@@ -1315,7 +1315,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     FormUrlEncodedContent httpContent = new FormUrlEncodedContent(entity);
@@ -1355,7 +1355,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     StreamContent httpContent = new StreamContent(entity);
@@ -1395,7 +1395,7 @@ namespace Framework.Extensions
         {
             try
             {
-                using (var client = factory.CreateClient())
+                var client = factory.CreateClient();
                 {
                     BuildHeader(client, header);
                     ByteArrayContent httpContent = new ByteArrayContent(entity);
