@@ -6,6 +6,7 @@ using Framework.Extensions;
 using XamarinFramework.Extensions;
 using XamarinFramework.Services;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace LorvaRel
 {
     // Learn more about making custom code visible in the Xamarin.Forms previewer

@@ -1,4 +1,3 @@
-using LorvaRel.Enums;
 using LorvaRel.GuitarTab;
 using LorvaRel.Library.Controls;
 using LorvaRel.ToolsPage.ChordPage;

@@ -5,7 +5,6 @@ using Framework.Models;
 using Evderix.Shared.HttpModels;
 using LorvaRel.Library.Controls;
 using Evderix.Enums;
-using Syncfusion.DataSource.Extensions;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,6 @@
 using Framework.Extensions;
 using Evderix.Shared.HttpModels;
-using Evderix.Shared.HttpModels.KnowledgeDetail;
+using static Evderix.Shared.HttpModels.KnowledgeDetail;
 using LorvaRel.Library.Controls;
 using System;
 using Xamarin.Forms;

@@ -16,7 +16,6 @@ using Evderix.Shared;
 using Evderix.Shared.HttpModels;
 using KnowledgeCategory = Evderix.Shared.HttpModels.KnowledgeCategory;
 using KnowledgeList = Evderix.Shared.HttpModels.KnowledgeList;
-using Syncfusion.SfTabView.XForms;
 using static Syncfusion.SfPullToRefresh.XForms.SfPullToRefresh;
 using Syncfusion.SfBusyIndicator.XForms;
 using Syncfusion.ListView.XForms;

@@ -19,7 +19,7 @@ namespace LorvaRel.Library
         /// </summary>
         private static double[] GuitarFretPostion = new double[] { 32, 100, 162, 228, 294, 358, 422, 482, 535, 592, 644, 695, 745, 792, 842, 892, 942, 988, 1039, 1092, 1138, 1188, 1236 };
 
-        public static double[] GetGuitarStringPostion(double scale)
+        public static double[] GetGuitarStringPostion(this double scale)
         {
             var half = FretNoteSize.Width * scale / 2;
             var list = new Double[6];
@@ -33,7 +33,7 @@ namespace LorvaRel.Library
             return list;
         }
 
-        public static double[] GetGuitarFretPostion(double scale)
+        public static double[] GetGuitarFretPostion(this double scale)
         {
             var half = FretNoteSize.Height * scale / 2;
             // Sized to match the 23 fret positions; adding a position without resizing would
@@ -47,7 +47,7 @@ namespace LorvaRel.Library
             return list;
         }
 
-        public static Size GetFretNoteSize(double scale)
+        public static Size GetFretNoteSize(this double scale)
         {
             return new Size(FretNoteSize.Width * scale, FretNoteSize.Height * scale);
         }

@@ -1,5 +1,4 @@
 using Evderix.Tablature;
-using Syncfusion.Core.XForms;
 using Xamarin.Forms;
 
 

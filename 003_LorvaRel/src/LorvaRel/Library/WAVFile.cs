@@ -13,7 +13,7 @@ namespace LorvaRel.Library
         /// <param name="datas"></param>
         /// <param name="bitsPerSample"></param>
         /// <returns></returns>
-        public static byte[] MergeAudios(List<byte[]> datas, int bitsPerSample)
+        public static byte[] MergeAudios(List<byte[]> datas, int bitsPerSample = 16)
         {
             // Mixes 16-bit little-endian PCM tracks; the output is as long as the longest input,
             // and shorter tracks add silence past their end.

@@ -1,4 +1,4 @@
-using LorvaRel.Library.Controls.LedBeat;
+using static LorvaRel.Library.Controls.LedBeat;
 using System.Collections.Generic;
 using XamarinFramework.Extensions;
 

@@ -1,4 +1,3 @@
-using LorvaRel.Resources;
 using XamarinFramework.Extensions;
 
 namespace LorvaRel.Models

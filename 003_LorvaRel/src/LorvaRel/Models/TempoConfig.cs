@@ -57,7 +57,7 @@ namespace LorvaRel.Models
                 Data.Add(new Tempo() { Data = "5-3-2-1-2-3-1-2-3-1-2-3" });
                 Data.Add(new Tempo() { Data = "5-0-0-4-1,2,3-0-4-0-5-0-0-4-1,2,3-0-4-0" });
                 Data.Add(new Tempo() { Data = "5-4-3-2-1-1-0-2-3-5-4-3-2-1-1-0-2-3" });
-                Data.Add(new Tempo() { Data = "5-4-3-2-1-3-0-2-3-5-4-3-2-1-3-0-2-3-" });
+                Data.Add(new Tempo() { Data = "5-4-3-2-1-3-0-2-3-5-4-3-2-1-3-0-2-3" });
                 Data.Add(new Tempo() { Data = "5-3-2-1-2-3-5-3-2-1-2-3" });
                 Data.Add(new Tempo() { Data = "5-4-3-2-1-2-3-4" });
                 Data.Add(new Tempo() { Data = "5-0-4-0-1,2-0-3-2-5-0-3-2-1-2-3-4" });
@@ -123,17 +123,16 @@ namespace LorvaRel.Models
 
                 Tempo tempo = new Tempo();
                 tempo.IsStrum = true;
-                // In this pattern a ',' precedes the strum code, so each step parses as strings 1
-                // to 3 plus a negative StrumType value. The trailing '-' yields an empty last
-                // step, which int.Parse rejects when Chord is read.
-                tempo.Data = $"1,2,3,{(int)StrumType.Down}-" +
-                $"1,2,3,{(int)StrumType.Up}-" +
-                $"1,2,3,{(int)StrumType.DownWithCut}-" +
-                $"1,2,3,{(int)StrumType.Up}-" +
-                $"1,2,3,{(int)StrumType.Down}-" +
-                $"1,2,3,{(int)StrumType.Up}-" +
-                $"1,2,3,{(int)StrumType.DownWithCut}-" +
-                $"1,2,3,{(int)StrumType.Up}-";
+                // As in the patterns below, the strum code follows the strings with no ',' between
+                // them, and no '-' ends the last step.
+                tempo.Data = $"1,2,3{(int)StrumType.Down}-" +
+                $"1,2,3{(int)StrumType.Up}-" +
+                $"1,2,3{(int)StrumType.DownWithCut}-" +
+                $"1,2,3{(int)StrumType.Up}-" +
+                $"1,2,3{(int)StrumType.Down}-" +
+                $"1,2,3{(int)StrumType.Up}-" +
+                $"1,2,3{(int)StrumType.DownWithCut}-" +
+                $"1,2,3{(int)StrumType.Up}";
 
                 list1.Add(tempo);
                 var list2 = Data;

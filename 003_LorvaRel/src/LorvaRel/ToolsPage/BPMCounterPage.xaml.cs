@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 using XamarinFramework.Controls;
 
 using LorvaRel.Library.Controls;
-using LorvaRel.Library.Extensions;
 
 namespace LorvaRel.ToolsPage
 {

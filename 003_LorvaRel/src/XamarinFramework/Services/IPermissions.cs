@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using XamarinFramework;
 
 namespace XamarinFramework.Services
 {

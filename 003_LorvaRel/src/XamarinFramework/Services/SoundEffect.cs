@@ -54,7 +54,7 @@ namespace XamarinFramework.Services
         /// <param name="sampleRate">The sample rate in Hz.</param>        
         /// <param name="channels">The audio channel mode.</param>
         /// <returns>The minimum size of a sound effect buffer required to play the given duration.</returns>
-        public static int GetSampleSizeInBytes(TimeSpan duration, int sampleRate, AudioChannels channels)
+        public static int GetSampleSizeInBytes(TimeSpan duration, int sampleRate = 44100, AudioChannels channels = AudioChannels.Mono)
         {
             // Negative durations and those above the fixed millisecond cap are rejected before any
             // sizing.

@@ -242,8 +242,8 @@ namespace LorvaRel.ToolsPage.ChordPage
                     SelectChordPage childPage = new SelectChordPage(keyModel, chordSource, setting.SelectKey, setting.SelectChord, setting.SelectGuitar);
                     await Navigation.PushModalAsync(childPage);
                     var result = await childPage.ReturnValue;
-                    setting.SelectKey = result.KeyID;
-                    setting.SelectChord = result.ChordID;
+                    setting.SelectKey = result.keyIndex;
+                    setting.SelectChord = result.chordIndex;
                     // A new key or chord resets to its first shape, since the old shape index may
                     // not exist for it.
                     setting.SelectChordType = 0;

@@ -11,7 +11,6 @@ using Evderix.Shared;
 using Framework.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Framework.Utility;
 
 namespace LorvaRel.ToolsPage.ChordPage {
     [XamlCompilation(XamlCompilationOptions.Compile)]

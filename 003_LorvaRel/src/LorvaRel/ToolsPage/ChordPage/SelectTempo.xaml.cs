@@ -1,3 +1,4 @@
+using System;
 using Evderix.Shared;
 using LorvaRel.ToolsPage.ChordPage;
 using System.Collections.Generic;

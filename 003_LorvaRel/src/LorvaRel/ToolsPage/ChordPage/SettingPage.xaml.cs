@@ -1,6 +1,5 @@
 using LorvaRel.Library.Controls;
 using LorvaRel.Models;
-using LorvaRel.Shared;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -15,7 +15,6 @@ namespace LorvaRel.ToolsPage.ScalePage
     using Xamarin.Essentials;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using XamarinFramework.Models;
     using XamarinFramework.Services;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
