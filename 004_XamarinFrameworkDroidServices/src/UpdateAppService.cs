@@ -6,15 +6,14 @@ using XamarinFramework.Services;
 using Android.OS;
 using Dialog = Android.App.Dialog;
 using System.Threading;
-using System.Diagnostics;
 using System.Linq;
 using Android.Net;
-using Java.IO;
 using Android.Runtime;
 using static Android.App.DownloadManager;
 using Environment = Android.OS.Environment;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(XamarinFramework.Droid.Services.UpdateAppService))]
 namespace XamarinFramework.Droid.Services
 {
     public class UpdateAppService : UpdateApp

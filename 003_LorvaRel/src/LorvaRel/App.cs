@@ -26,7 +26,7 @@ namespace LorvaRel
             {
                 System.Reflection.Assembly.GetExecutingAssembly().CopyFileFromAssembly(Config.BaseDBNameSource, Config.BaseDbName);
             }
-            Framework.Extensions.HttpClientExtensions.Init("http://www.musicapp.example/api/", (s, message)=> {
+            Framework.Extensions.HttpClientExtensions.Init(Config.ApiBase, (s, message)=> {
                 dialogs.Toast("网络错误:" + s.ToString());
             },e=> {
                 dialogs.Toast("请求错误:" + e.ToString());
@@ -35,7 +35,7 @@ namespace LorvaRel
         }
         protected override void OnStart()
         {            
-            update.CheckUpdate("http://www.musicapp.example/api/checkupdate");
+            update.CheckUpdate(Config.ApiBase + "checkupdate");
         }
 
         protected override void OnSleep()

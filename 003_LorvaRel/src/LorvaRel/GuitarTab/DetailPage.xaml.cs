@@ -53,7 +53,7 @@ namespace LorvaRel.GuitarTab
 				{
 					using (HttpClient http = new HttpClient())
 					{
-						var response = http.GetAsync("http://files.evderix.example/" + id.ToString()).Result.Content.ReadAsStringAsync().Result;
+						var response = http.GetAsync(Config.FilesBase + id.ToString()).Result.Content.ReadAsStringAsync().Result;
 						// The server answers a missing file with a body that contains "<Error>"
 						// rather than a score. That case is turned into the message shown in the
 						// toast.
