@@ -315,10 +315,12 @@ namespace Phone
 
         void ScrollToEnd(Element target)
         {
+            // At the end already, the finger pushes on past it a little, as it can on a phone.
             var scroll = target as ScrollView ?? Descendants(target).OfType<ScrollView>().First();
-            ((IScrollViewController)scroll).SetScrolledPosition(
-                Math.Max(0, scroll.ContentSize.Width - scroll.Width) * (scroll.Orientation == ScrollOrientation.Horizontal ? 1 : 0),
-                Math.Max(0, scroll.ContentSize.Height - scroll.Height) * (scroll.Orientation == ScrollOrientation.Horizontal ? 0 : 1));
+            var horizontal = scroll.Orientation == ScrollOrientation.Horizontal;
+            var end = Math.Max(0, horizontal ? scroll.ContentSize.Width - scroll.Width : scroll.ContentSize.Height - scroll.Height);
+            if ((horizontal ? scroll.ScrollX : scroll.ScrollY) == end) end += 0.5;
+            ((IScrollViewController)scroll).SetScrolledPosition(horizontal ? end : 0, horizontal ? 0 : end);
         }
 
         void Back()

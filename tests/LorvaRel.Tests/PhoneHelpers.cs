@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// The app, its settings and the HTTP helpers keep static state: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LorvaRel.Tests
+{
+    static class Phones
+    {
+        public static string NewFolder() => Path.Combine(Path.GetTempPath(), "lorvarel-phone-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>A phone whose server settings point at the given stand-in server, or at a closed port.</summary>
+        public static Phone.Phone Start(ApiServer.Server server = null, string folder = null) =>
+            new Phone.Phone(server?.ApiBase ?? $"http://127.0.0.1:{LocalServer.FreePort()}/api/", server?.FilesBase, folder ?? NewFolder());
+
+        /// <summary>The server stand-in over its data file, changed as a test needs.</summary>
+        public static ApiServer.Server Server(Action<JObject> change = null)
+        {
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
+            change?.Invoke(data);
+            var file = Path.Combine(NewFolder() + ".json");
+            File.WriteAllText(file, data.ToString());
+            return new ApiServer.Server(LocalServer.FreePort(), file);
+        }
+
+        /// <summary>A phone started against a server whose update is not newer, so no dialog covers the home page.</summary>
+        public static (ApiServer.Server, Phone.Phone) Home()
+        {
+            var server = Server(d => d["Latest"]["Version"] = "1.0.0.0");
+            return (server, Start(server));
+        }
+
+        public static string[] Says(this Phone.Phone phone) { lock (phone.Reports) return phone.Reports.ToArray(); }
+
+        public static void NoCrash(this Phone.Phone phone) => Assert.DoesNotContain(phone.Says(), r => r.StartsWith("crash") || r.StartsWith("command failed"));
+    }
+}
