@@ -75,6 +75,10 @@ namespace Phone
                 TopActivity.Activity = activity;
                 Android.App.Application.Context = activity;
                 App = new App();
+                // What a renderer does for each view it shows: the view is on the platform, so it
+                // can be measured and laid out.
+                foreach (var view in App.Descendants().OfType<VisualElement>()) view.IsPlatformEnabled = true;
+                App.DescendantAdded += (s, e) => { if (e.Element is VisualElement view) view.IsPlatformEnabled = true; };
                 App.SendStart();
                 return 0;
             });
@@ -197,7 +201,7 @@ namespace Phone
             Image i => File(i.Source),
             SfSwitch w => w.IsOn == true ? "on" : "off",
             SfSegmentedControl g => string.Join(" | ", (g.ItemsSource ?? new object[0]).Cast<object>().Select((x, n) => n == g.SelectedIndex ? $"*{x}*" : x?.ToString())),
-            SfListView list => $"{(list.ItemsSource ?? new object[0]).Cast<object>().Count()} items" + (list.SelectedItem != null ? ", selected " + list.SelectedItem : ""),
+            SfListView list => $"{(list.ItemsSource ?? new object[0]).Cast<object>().Count()} items" + (list.SelectedItem != null ? $", selected #{list.GetSelectedIndex()}" : ""),
             SfRangeSlider r => r.Value.ToString(),
             WebView w when w.Source is HtmlWebViewSource html => html.Html,
             SKCanvasView c => $"canvas {c.Width}x{c.Height}",
@@ -230,7 +234,7 @@ namespace Phone
 
         public Element Find(string key) =>
             Visible().Where(v => v.name == key).Select(v => v.element).FirstOrDefault()
-            ?? Visible().Select(v => v.element).FirstOrDefault(e => Describe(e) == key || Describe(e) == $"[{key}]" || (e is Image i && File(i.Source) == key))
+            ?? Visible().Select(v => v.element).FirstOrDefault(e => e switch { Button b => b.Text == key, Image i => File(i.Source) == key, _ => Describe(e) == key })
             ?? throw new ArgumentException("nothing on the screen is called " + key);
 
         void Tap(string key)
