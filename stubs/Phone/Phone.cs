@@ -344,7 +344,7 @@ namespace Phone
             {
                 byte[] png = element switch
                 {
-                    SKCanvasView canvas when canvas.Snapshot != null => canvas.Snapshot.Encode(SKEncodedImageFormat.Png, 100).ToArray(),
+                    SKCanvasView canvas when canvas.Snapshot != null => OnBackground(canvas),
                     Image image when image.Source is StreamImageSource stream => Read(stream),
                     _ => null
                 };
@@ -353,6 +353,19 @@ namespace Phone
                 System.IO.File.WriteAllBytes(path, png);
                 Report("saved " + path);
             }
+        }
+
+        /// <summary>The canvas as the screen shows it: over the colour of what lies behind it.</summary>
+        static byte[] OnBackground(SKCanvasView canvas)
+        {
+            var behind = Color.Black;
+            for (Element e = canvas; e != null; e = e.Parent)
+                if (e is VisualElement v && v.BackgroundColor.A > 0) { behind = v.BackgroundColor; break; }
+            using var surface = SKSurface.Create(new SKImageInfo(canvas.Snapshot.Width, canvas.Snapshot.Height));
+            surface.Canvas.Clear(behind.ToSKColor());
+            surface.Canvas.DrawImage(canvas.Snapshot, 0, 0);
+            using var image = surface.Snapshot();
+            return image.Encode(SKEncodedImageFormat.Png, 100).ToArray();
         }
 
         static byte[] Read(IStreamImageSource source)
