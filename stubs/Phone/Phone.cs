@@ -279,7 +279,8 @@ namespace Phone
         IEnumerable<Element> Descendants(Element root) => ((IElementController)root).Descendants();
 
         void Pick(Element control, int index) =>
-            Tap(Descendants(control).OfType<View>().Where(v => v.IsVisible && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()).ElementAt(index));
+            Tap(Descendants(control).OfType<View>().Where(v => v.IsVisible && !v.InputTransparent
+                && (v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || v is SKCanvasView canvas && canvas.EnableTouchEvents)).ElementAt(index));
 
         void TypeText(Element target, string text)
         {

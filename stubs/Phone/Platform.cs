@@ -42,7 +42,12 @@ namespace Phone
         }
 
         public bool IsMainThread => Thread.CurrentThread == thread;
-        public void Post(Action action) { lastBusy = Environment.TickCount64; queue.Add(action); }
+        public void Post(Action action)
+        {
+            lastBusy = Environment.TickCount64;
+            // Once the phone is off, timers still running post nothing more.
+            if (!queue.IsAddingCompleted) try { queue.Add(action); } catch (InvalidOperationException) { }
+        }
         public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
 
         public T Run<T>(Func<T> work)
@@ -54,7 +59,7 @@ namespace Phone
         }
 
         /// <summary>Waits until nothing has run for quietMs, or maxMs have passed.</summary>
-        public void Settle(int quietMs = 250, int maxMs = 3000)
+        public void Settle(int quietMs = 250, int maxMs = 1500)
         {
             var start = Environment.TickCount64;
             while (Environment.TickCount64 - start < maxMs)

@@ -50,6 +50,7 @@ namespace LorvaRel.ToolsPage.MetronomePage
                 }
             };
             sliderTempo.Value = setting.Tempo;
+            lblTempoName.Text = setting.TempoName;
             sliderTempo.ValueChanging += (s, e) =>
             {
                 // The cast drops any fraction; the slider steps by 1 between 20 and 250.
@@ -205,8 +206,10 @@ namespace LorvaRel.ToolsPage.MetronomePage
                     setting.Tempo = setting.Tempo - 1;
                 }
             }
-            // The tempo labels are bound to the slider's Value, so they update from this line.
+            // The tempo labels are bound to the slider's Value, so they update from this line; the
+            // tempo's name is set with it.
             sliderTempo.Value = setting.Tempo;
+            lblTempoName.Text = setting.TempoName;
             setting.Save(setting);
             if (isPlaying)
             {
