@@ -50,8 +50,8 @@ namespace XamarinFramework.Droid.Services
                             });
                         }
                     });
+                    return;
                 }
-                return;
             }
             #endregion
             manager = (DownloadManager)Android.App.Application.Context.GetSystemService(Android.App.Application.DownloadService);

@@ -21,7 +21,8 @@ namespace Android.App
 
     public class Activity : Context
     {
-        static readonly HashSet<string> granted = new HashSet<string>(), refused = new HashSet<string>();
+        // The app's permissions on this stood-in phone, as the user answered them.
+        readonly HashSet<string> granted = new HashSet<string>(), refused = new HashSet<string>();
 
         public Permission CheckSelfPermission(string permission)
         {
@@ -81,6 +82,7 @@ namespace Android.App
         {
             IsShowing = false;
             lock (PhoneBridge.OpenDialogs) PhoneBridge.OpenDialogs.Remove(this);
+            PhoneBridge.Report("dialog closed: " + this);
         }
 
         public override string ToString() => $"[{Title}] {Message}" + (Buttons.Any() ? " | " + string.Join(" | ", Buttons.Select(b => b.Key)) : "");

@@ -88,7 +88,7 @@ namespace Android.Content
         public Intent SetDataAndType(Net.Uri uri, string mimeType) { data = uri; type = mimeType; return this; }
         public Intent AddFlags(ActivityFlags add) { flags |= add; return this; }
 
-        public override string ToString() => $"{Action} {data} {type} {flags}".Trim();
+        public override string ToString() => string.Join(" ", new object[] { Action, data, type, flags == 0 ? null : (object)flags }.Where(p => p != null));
     }
 
     public class DialogClickEventArgs : EventArgs
