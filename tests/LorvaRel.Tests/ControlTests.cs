@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xamarin.Forms;
+using XamarinFramework.Controls;
+using Xunit;
+
+namespace LorvaRel.Tests
+{
+    /// <summary>The XamarinFramework controls no page places, on the phone's platform.</summary>
+    public class ControlTests
+    {
+        /// <summary>Shows the view on a page of its own on a started phone.</summary>
+        static (Phone.Phone, T) Showing<T>(System.Func<T> create) where T : View
+        {
+            var phone = Phones.Start();
+            var view = phone.OnMain(create);
+            phone.OnMain(() => phone.App.MainPage.Navigation.PushAsync(new ContentPage { Content = view }));
+            phone.Command("show");
+            return (phone, view);
+        }
+
+        [Fact]
+        public void InfiniteListViewLoadsMoreWhenItsLastItemAppears()
+        {
+            var loads = 0;
+            var canLoad = true;
+            var (phone, list) = Showing(() => new InfiniteListView { ItemsSource = new List<string> { "a", "b", "c" }, LoadMoreCommand = new Command(() => loads++, () => canLoad) });
+            using var _ = phone;
+            phone.OnMain(() =>
+            {
+                IListViewController controller = list;
+                controller.SendCellAppearing(list.TemplatedItems[0]);
+                controller.SendCellAppearing(list.TemplatedItems[2]);
+                canLoad = false;
+                controller.SendCellAppearing(list.TemplatedItems[2]);
+                return 0;
+            });
+            Assert.Equal(1, loads);
+        }
+
+        [Fact]
+        public void MaskTopShowsHidesAndHidesOnATapOfItsMask()
+        {
+            var hidden = 0;
+            var (phone, layout) = Showing(() => new AbsoluteLayout { Children = { new MaskTop() } });
+            using var _ = phone;
+            var mask = (MaskTop)layout.Children[0];
+            mask.OnHiiden += (s, e) => hidden++;
+            phone.OnMain(() =>
+            {
+                mask.Show();
+                mask.Show();
+                Assert.True(mask.IsVisible);
+                mask.Hidden();
+                mask.Hidden();
+                Assert.False(mask.IsVisible);
+                mask.Show();
+                phone.Tap(mask.Children[1]);
+                return 0;
+            });
+            Assert.False(mask.IsVisible);
+            Assert.Equal(1, hidden);
+        }
+
+        [Fact]
+        public void SwitchFillsItsSegmentsAndTogglesWithThem()
+        {
+            var (phone, toggle) = Showing(() => new XamarinFramework.Controls.Switch());
+            using var _ = phone;
+            Assert.Contains("Switch: 关 | 开", phone.Screen());
+            phone.OnMain(() => toggle.IsToggled = true);
+            Assert.Equal(1, toggle.SelectedIndex);
+            phone.OnMain(() => toggle.IsToggled = false);
+            Assert.Equal(0, toggle.SelectedIndex);
+            phone.OnMain(() => { phone.Tap(((IElementController)toggle).Descendants().OfType<Label>().Last()); return 0; });
+            Assert.True(toggle.IsToggled);
+        }
+
+        [Fact]
+        public void ImageResourceExtensionLoadsTheNamedResourceOfItsAssembly()
+        {
+            using var phone = Phones.Start();
+            Assert.Null(new ImageResourceExtension().ProvideValue(null));
+            var source = (StreamImageSource)new ImageResourceExtension { Source = "LorvaRel.Resources.Base.db" }.ProvideValue(null);
+            using var stream = source.Stream(CancellationToken.None).Result;
+            using var copy = new MemoryStream();
+            stream.CopyTo(copy);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(TestPaths.Resources, "Base.db")), copy.ToArray());
+        }
+    }
+}
