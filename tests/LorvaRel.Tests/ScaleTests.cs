@@ -79,12 +79,15 @@ namespace LorvaRel.Tests
             using var phone = ScalePage();
             phone.Command("tap btnKey");
             phone.Command("pick listData 1");
+            phone.Command("tap 音阶");
+            phone.Command("pick listData 4");
             phone.Command("tap Setting.png");
             foreach (var command in new[] { "tap displayRoot", "tap flatModel", "tap vibrationModel", "tap keepScreen", "pick fretBoardStyle 1" })
                 phone.Command(command);
             var screen = phone.Command("tap Close.png");
             Assert.Contains("btnKey: [Db]", screen);
             Assert.Contains("lblNoteName: Db,Eb,F,Gb,Ab,Bb,C", screen);
+            Assert.Contains("lblFormulaName: 1,b3,4,5,b7", screen);
             Assert.Contains("fretboard: FretBoard1.png", screen);
             Assert.DoesNotContain(Notes(phone), n => ((FileImageSource)n.BackgroundImage).File == "Note0.png");
             Assert.Equal("Gb", Notes(phone).First(n => n.ClassId == "54").Text);

@@ -88,9 +88,10 @@ namespace LorvaRel.ToolsPage.ScalePage
                     var page = new SettingPage(this.setting);
                     await this.Navigation.PushModalAsync(page);
                     setting = await page.ReturnValue;
-                    // SetKey runs after the new settings arrive, so the key label and btnKey text
-                    // reflect them before the save and redraw.
+                    // SetKey and SetScale run after the new settings arrive, so the key label,
+                    // btnKey text and formula reflect them before the save and redraw.
                     this.SetKey();
+                    this.SetScale();
                     this.setting.Save(setting);
                     this.SetGuitar();
                     this.DisplayScale();
