@@ -32,13 +32,7 @@ namespace LorvaRel.Tests
             ((AbsoluteLayout)phone.Find("fretBoardNote")).Children.Cast<SfButton>()
                 .Select(b => (b.ClassId, ((FileImageSource)b.BackgroundImage).File)).OrderBy(n => n.ClassId).ToArray());
 
-        static Phone.Phone ChordPage()
-        {
-            new ChordSetting().Remove("ChordSetting");
-            var phone = Phones.Start();
-            phone.Command("tap 和弦");
-            return phone;
-        }
+        static Phone.Phone ChordPage() => Phones.Open("和弦", "ChordSetting");
 
         [Fact]
         public void ChordPageShowsTheChordItsNotesRootsAndPositions()

@@ -13,13 +13,7 @@ namespace LorvaRel.Tests
 {
     public class MetronomeTests
     {
-        static Phone.Phone MetronomePage()
-        {
-            new MetronomeSetting().Remove("MetronomeSetting");
-            var phone = Phones.Start();
-            phone.Command("tap 节拍器");
-            return phone;
-        }
+        static Phone.Phone MetronomePage() => Phones.Open("节拍器", "MetronomeSetting");
 
         /// <summary>Taps the n-th +/- button: 0 beat, 1 note, 2 tempo.</summary>
         static void Press(Phone.Phone phone, string image, int which)

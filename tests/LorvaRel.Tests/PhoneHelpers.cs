@@ -34,6 +34,15 @@ namespace LorvaRel.Tests
             return (server, Start(server));
         }
 
+        /// <summary>A started phone on one of the home page's tools, its saved settings cleared first.</summary>
+        public static Phone.Phone Open(string tool, string settingKey)
+        {
+            new XamarinFramework.Extensions.SettingsExtensions().Remove(settingKey);
+            var phone = Start();
+            phone.Command("tap " + tool);
+            return phone;
+        }
+
         public static string[] Says(this Phone.Phone phone) { lock (phone.Reports) return phone.Reports.ToArray(); }
 
         public static void NoCrash(this Phone.Phone phone) => Assert.DoesNotContain(phone.Says(), r => r.StartsWith("crash") || r.StartsWith("command failed"));

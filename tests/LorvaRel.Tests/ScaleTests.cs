@@ -16,13 +16,7 @@ namespace LorvaRel.Tests
         static int[] Expected(int[] tuning, int root, params int[] steps) =>
             tuning.SelectMany(open => Enumerable.Range(0, 23).Where(f => f == 0 || steps.Contains((open + f - root + 120) % 12)).Select(f => open + f)).OrderBy(m => m).ToArray();
 
-        static Phone.Phone ScalePage()
-        {
-            new ScaleSetting().Remove("ScaleSetting");
-            var phone = Phones.Start();
-            phone.Command("tap 音阶");
-            return phone;
-        }
+        static Phone.Phone ScalePage() => Phones.Open("音阶", "ScaleSetting");
 
         [Fact]
         public void ScalePageShowsTheScaleOnEveryStringTheRootAndTheStaff()
