@@ -232,10 +232,13 @@ namespace Phone
 
         // ---- touches ----
 
-        public Element Find(string key) =>
-            Visible().Where(v => v.name == key).Select(v => v.element).FirstOrDefault()
-            ?? Visible().Select(v => v.element).FirstOrDefault(e => e switch { Button b => b.Text == key, Image i => File(i.Source) == key, Label l => l.Text == key, _ => false })
-            ?? throw new ArgumentException("nothing on the screen is called " + key);
+        public Element Find(string key)
+        {
+            var visible = Visible().ToList();
+            return visible.Where(v => v.name == key).Select(v => v.element).FirstOrDefault()
+                ?? visible.Select(v => v.element).FirstOrDefault(e => e switch { Button b => b.Text == key, Image i => File(i.Source) == key, Label l => l.Text == key, _ => false })
+                ?? throw new ArgumentException("nothing on the screen is called " + key);
+        }
 
         void Tap(string key)
         {
