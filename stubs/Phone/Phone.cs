@@ -232,13 +232,22 @@ namespace Phone
 
         // ---- touches ----
 
-        public Element Find(string key)
+        /// <summary>The views named key or, failing that, showing it (text or image file), in screen order.</summary>
+        List<Element> Matching(string key)
         {
             var visible = Visible().ToList();
-            return visible.Where(v => v.name == key).Select(v => v.element).FirstOrDefault()
-                ?? visible.Select(v => v.element).FirstOrDefault(e => e switch { Button b => b.Text == key, Image i => File(i.Source) == key, Label l => l.Text == key, _ => false })
-                ?? throw new ArgumentException("nothing on the screen is called " + key);
+            var named = visible.Where(v => v.name == key).Select(v => v.element).ToList();
+            return named.Any() ? named : visible.Select(v => v.element).Where(e => e switch
+            {
+                Button b => b.Text == key || b is SfButton s && File(s.BackgroundImage) == key,
+                Image i => File(i.Source) == key,
+                Label l => l.Text == key,
+                _ => false
+            }).ToList();
         }
+
+        public Element Find(string key, int which = 0) =>
+            Matching(key).ElementAtOrDefault(which) ?? throw new ArgumentException("nothing on the screen is called " + key + (which > 0 ? $" (match {which})" : ""));
 
         void Tap(string key)
         {
@@ -248,7 +257,9 @@ namespace Phone
                 if (button.Value != null) { button.Value(); return; }
                 if (PhoneBridge.OpenDialogs.Any()) throw new InvalidOperationException("a dialog covers the screen");
             }
-            Tap(Find(key));
+            // "NAME N" is the N-th match of NAME, unless a view shows "NAME N" itself.
+            var space = key.LastIndexOf(' ');
+            Tap(space > 0 && int.TryParse(key[(space + 1)..], out var which) && !Matching(key).Any() ? Find(key[..space], which) : Find(key));
         }
 
         public void Tap(Element target)

@@ -4,7 +4,6 @@ using System.Threading;
 using LorvaRel.Library;
 using LorvaRel.Library.Controls;
 using LorvaRel.Models;
-using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xunit;
 using static LorvaRel.Library.Controls.LedBeat;
@@ -15,18 +14,6 @@ namespace LorvaRel.Tests
     {
         static Phone.Phone MetronomePage() => Phones.Open("节拍器", "MetronomeSetting");
 
-        /// <summary>Taps the n-th +/- button: 0 beat, 1 note, 2 tempo.</summary>
-        static void Press(Phone.Phone phone, string image, int which)
-        {
-            phone.OnMain(() =>
-            {
-                phone.Tap(phone.Find("metronome").LogicalChildren.SelectMany(c => new[] { c }.Concat(((IElementController)c).Descendants()))
-                    .OfType<SfButton>().Where(b => ((FileImageSource)b.BackgroundImage)?.File == image).ElementAt(which));
-                return 0;
-            });
-            phone.Command("show");
-        }
-
         [Fact]
         public void ShowsAndSavesBeatNoteTempoEffectAndRhythm()
         {
@@ -35,17 +22,17 @@ namespace LorvaRel.Tests
             Assert.Contains("txtBeatNote: 4/4", screen);
             Assert.Contains("lblTempoName: 小广版", screen);
             Assert.Contains("sliderTempo: 60", screen);
-            Press(phone, "Add.png", 0);
-            Press(phone, "Add.png", 1);
-            Press(phone, "Minus.png", 2);
+            phone.Command("tap Add.png 0");
+            phone.Command("tap Add.png 1");
+            Assert.Contains("txtBeatNote: 5/8", phone.Command("tap Minus.png 2"));
             Assert.Contains("lblTempoName: 广板", phone.Command("pick listEffect 2"));
             phone.Command("pick listRhythm 8");
             phone.Command("slide sliderTempo 250");
-            Press(phone, "Add.png", 2);
+            phone.Command("tap Add.png 2");
             var saved = new MetronomeSetting().Instance();
             Assert.Equal((5, 8, 20, 2, 8), (saved.Beat, saved.Note, saved.Tempo, saved.Effect, saved.Rhythm));
-            for (var i = 0; i < 5; i++) Press(phone, "Minus.png", 0);
-            for (var i = 0; i < 3; i++) Press(phone, "Add.png", 1);
+            for (var i = 0; i < 5; i++) phone.Command("tap Minus.png 0");
+            for (var i = 0; i < 3; i++) phone.Command("tap Add.png 1");
             Assert.Contains("txtBeatNote: 16/1", phone.Screen());
             phone.Command("back");
             screen = phone.Command("tap 节拍器");
@@ -64,7 +51,7 @@ namespace LorvaRel.Tests
             var config = new List<LedState> { LedState.Strong, LedState.Weak, LedState.Weak, LedState.Weak };
             Assert.Equal(MetronomeSound.BuildSound(60, 4, 4, 0, "Click", config), phone.LastSound());
             Assert.DoesNotContain("totalTime: 00:00:00", phone.Command("wait 1200"));
-            Press(phone, "Add.png", 0);
+            phone.Command("tap Add.png 0");
             Assert.EndsWith("(5 s, looping)", phone.Says().Last(r => r.StartsWith("sound:")));
             phone.Command("slide sliderTempo 120");
             phone.Command("wait 1200");
