@@ -85,8 +85,12 @@ namespace LorvaRel.Tests
             Assert.Contains("fretboard: FretBoard1.png", screen);
             Assert.DoesNotContain(Notes(phone), n => ((FileImageSource)n.BackgroundImage).File == "Note0.png");
             Assert.Equal("Gb", Notes(phone).First(n => n.ClassId == "54").Text);
+            phone.Command("tap Setting.png");
+            phone.Command("tap displayRoot");
+            phone.Command("tap Close.png");
+            Assert.All(Notes(phone), n => Assert.Equal(int.Parse(n.ClassId) % 12 == 1 ? "Note0.png" : "Note1.png", ((FileImageSource)n.BackgroundImage).File));
             var saved = new ScaleSetting().Instance();
-            Assert.Equal((false, true, false, false, 1), (saved.DisplayRoot, saved.FlatModel, saved.VibrationModel, saved.KeepScreen, saved.FretBoardStyle));
+            Assert.Equal((true, true, false, false, 1), (saved.DisplayRoot, saved.FlatModel, saved.VibrationModel, saved.KeepScreen, saved.FretBoardStyle));
             phone.OnMain(() => { phone.Tap(Notes(phone).First()); return 0; });
             phone.Command("show");
             Assert.DoesNotContain("vibrate 500 ms", phone.Says());

@@ -269,9 +269,9 @@ namespace LorvaRel.ToolsPage.ScalePage
                                     button.Text = multiValue.BaseName;
                                 }
                             }
-                            // The root is matched against btnKey.Text, so SetKey must have run
-                            // before this comparison.
-                            if (setting.DisplayRoot && multiValue.BaseName.Equals(this.btnKey.Text, StringComparison.CurrentCultureIgnoreCase))
+                            // The root is matched against the key's sharp name, as BaseName is,
+                            // whichever name the flat mode shows.
+                            if (setting.DisplayRoot && multiValue.BaseName.Equals(this.keySource[setting.SelectKey].Name, StringComparison.CurrentCultureIgnoreCase))
                             {
                                 button.BackgroundImage = "Note0.png";
                             }
