@@ -79,6 +79,17 @@ namespace LorvaRel.Tests
             Assert.True(CacheFactory.AutoDelete<CachedUser>());
             Assert.False(CacheFactory.AutoExists<CachedUser>());
         }
+
+        [Fact]
+        public void KeysBuiltFromManyThreadsAreMappedOnce()
+        {
+            CacheFactory.Initialization(new MemoryCache());
+            for (var i = 0; i < 300; i++)
+            {
+                CacheFactory.ClearKeys();
+                Parallel.For(0, 8, _ => Assert.Equal("mem:CachedPlain#x", typeof(CachedPlain).BuildKey("x")));
+            }
+        }
     }
 
     public enum Tone
@@ -126,6 +137,10 @@ namespace LorvaRel.Tests
             Assert.Equal(Encoding.Unicode, file.GetFileEncodeType());
             File.WriteAllText(file, "x", new UTF8Encoding(true));
             Assert.Equal(Encoding.UTF8, file.GetFileEncodeType());
+            File.WriteAllBytes(file, new byte[0]);
+            Assert.Equal(Encoding.Default, file.GetFileEncodeType());
+            File.WriteAllBytes(file, new byte[] { 0xFF, 0xFE });
+            Assert.Equal(Encoding.Unicode, file.GetFileEncodeType());
             File.Delete(file);
         }
 
@@ -138,6 +153,7 @@ namespace LorvaRel.Tests
             var dict = new SortedDictionary<string, string> { ["b"] = "2", ["a"] = "<1>" };
             Assert.Equal("<xml><a><![CDATA[<1>]]></a><b><![CDATA[2]]></b></xml>", dict.ToXml());
             Assert.Equal("<1>", dict.ToXml().FromXml()["a"]);
+            Assert.Equal("n", "<?xml version=\"1.0\"?><xml><Name>n</Name></xml>".FromXml()["Name"]);
             Assert.Equal("<xml><Name><![CDATA[n]]></Name></xml>", new Item { Name = "n" }.ToCDATAXml());
         }
 
@@ -153,6 +169,7 @@ namespace LorvaRel.Tests
             Assert.Equal(new[] { "低音" }, typeof(Tone).ListItem("cn").Select(s => s.Text));
             Assert.Equal(3, typeof(Tone).ListItemByNameValue().Count);
             Assert.Equal(new[] { "Low:1" }, typeof(Tone).ListItemByNameValue("cn").Select(s => s.Text + ":" + s.Value));
+            Assert.Equal(new[] { "低", "高", null }, typeof(Tone).ListItemByName().Select(s => s.Text));
         }
 
         [Fact]
@@ -166,6 +183,8 @@ namespace LorvaRel.Tests
             Assert.Equal("a-b", new[] { "a", "b" }.JoinAsString("-"));
             Assert.Equal(new[] { "古典吉他", "民谣吉他" }, "古典吉他, 民谣吉他".ToSplitString());
             Assert.Equal("u", "u".BuildUrl(null));
+            var table = new[] { new { N = (int?)1, At = (DateTime?)null } }.CopyToDataTable();
+            Assert.Equal((typeof(int), 1, DBNull.Value), (table.Columns["N"].DataType, table.Rows[0]["N"], table.Rows[0]["At"]));
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -73,6 +74,34 @@ namespace LorvaRel.Tests
             Assert.Null(HttpClientExtensions.Get<Echo>("fail"));
             Assert.Equal(HttpStatusCode.InternalServerError, Handlers.Wait(reported).Item1);
             Assert.Equal(4, server.Hits);
+
+            var perCall = new TaskCompletionSource<HttpStatusCode>();
+            HttpClientExtensions.GetAsync<Echo>("fail", _ => { }, httpExceptionAction: (c, m) => perCall.TrySetResult(c));
+            Assert.Equal(HttpStatusCode.InternalServerError, Handlers.Wait(perCall));
+            Assert.Equal(7, server.Hits);
+        }
+
+        [Fact]
+        public void AReplyWhoseCallbackThrowsIsReportedNotSentAgain()
+        {
+            using var server = new LocalServer(Handlers.Echo);
+            HttpClientExtensions.Init(server.Url, null, null, autoRepeatCount: 2, autoRepeatCountInterval: 0);
+            var error = new TaskCompletionSource<Exception>();
+            HttpClientExtensions.PostJsonAsync<Item, Echo>("echo", new Item(), _ => throw new InvalidOperationException("callback"), exceptionAction: e => error.SetResult(e));
+            Assert.Equal("callback", Handlers.Wait(error).Message);
+            Assert.Equal(1, server.Hits);
+        }
+
+        [Fact]
+        public void FilesAndFieldsArePostedAsFormData()
+        {
+            using var server = new LocalServer(Handlers.Echo);
+            HttpClientExtensions.Init(server.Url, null, null);
+            var file = Path.Combine(Path.GetTempPath(), "tab.txt");
+            File.WriteAllText(file, "e|---0---|");
+            var body = HttpClientExtensions.PostFile<Echo>("echo", new Dictionary<string, string> { ["key"] = "C" }, new List<string> { file }).Body;
+            Assert.Contains("Content-Disposition: form-data; name=key", body);
+            Assert.Contains("Content-Disposition: form-data; name=file; filename=tab.txt", body);
         }
 
         [Fact]
@@ -85,6 +114,9 @@ namespace LorvaRel.Tests
             var perCall = new TaskCompletionSource<Exception>();
             HttpClientExtensions.GetAsync<Echo>("echo", _ => { }, exceptionAction: e => perCall.SetResult(e));
             Assert.IsType<HttpRequestException>(Handlers.Wait(perCall));
+            Exception own = null;
+            Assert.Null(HttpClientExtensions.Get<Echo>("echo", exceptionAction: e => own = e));
+            Assert.IsType<AggregateException>(own);
         }
     }
 
@@ -121,9 +153,19 @@ namespace LorvaRel.Tests
             Factory().DeleteAsync<Echo>("fail", _ => { });
             Assert.Equal(HttpStatusCode.InternalServerError, Handlers.Wait(reported));
             Assert.Equal(2, server.Hits);
+            var perCall = new TaskCompletionSource<HttpStatusCode>();
+            Factory().DeleteAsync<Echo>("fail", _ => { }, httpExceptionAction: (c, m) => perCall.TrySetResult(c));
+            Assert.Equal(HttpStatusCode.InternalServerError, Handlers.Wait(perCall));
+            var thrown = new TaskCompletionSource<Exception>();
+            Factory().GetAsync<Echo>("echo", _ => throw new InvalidOperationException("callback"), exceptionAction: e => thrown.SetResult(e));
+            Assert.Equal("callback", Handlers.Wait(thrown).Message);
+            Assert.Equal(5, server.Hits);
             Framework.Extensions.HttpClientFactoryExtensions.Init($"http://127.0.0.1:{LocalServer.FreePort()}/", "key", null, e => error = e);
             Assert.Null(Factory().Get<Echo>("echo"));
             Assert.NotNull(error);
+            Exception own = null;
+            Assert.Null(Factory().Get<Echo>("echo", exceptionAction: e => own = e));
+            Assert.NotNull(own);
         }
     }
 }

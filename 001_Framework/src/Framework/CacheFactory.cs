@@ -429,12 +429,17 @@ namespace Framework
         {
             StringBuilder result = new StringBuilder();
             // The key mapped to the type's name, including Description-based keys loaded by
-            // GetKeys, is used when there is one.
-            var mainKey = KeyMapper.FirstOrDefault(s => s.Key == obj.Name).Value;
-            if (mainKey == null)
+            // GetKeys, is used when there is one. The map is shared, so it is read and filled
+            // under a lock.
+            string mainKey;
+            lock (KeyMapper)
             {
-                mainKey = cache.BuildKey(obj.Name);
-                KeyMapper.Add(obj.Name, mainKey);
+                mainKey = KeyMapper.FirstOrDefault(s => s.Key == obj.Name).Value;
+                if (mainKey == null)
+                {
+                    mainKey = cache.BuildKey(obj.Name);
+                    KeyMapper.Add(obj.Name, mainKey);
+                }
             }
             result.Append(mainKey);
             // Example: if the store maps "User" to "K", subKey "5" gives "K#5", and an empty

@@ -52,9 +52,10 @@ namespace System
             using (IO.FileStream fs = new IO.FileStream(filename, IO.FileMode.Open, IO.FileAccess.Read))
             {
                 IO.BinaryReader read = new IO.BinaryReader(fs);
-                // ReadBytes may return fewer than 3 bytes, so a file shorter than 3 bytes makes
-                // the indexing below throw.
+                // ReadBytes may return fewer than 3 bytes; a shorter file is padded with zeros, so
+                // it is read as having no byte order mark (or FF FE / FE FF for two bytes).
                 byte[] bt = read.ReadBytes(3);
+                Array.Resize(ref bt, 3);
                 //检查Unicode格式的文件头
                 if (bt[0] >= 0xEF)
                 {

@@ -69,9 +69,9 @@ namespace System
             // XmlResolver is set to null before loading so external entities and DTDs are not
             // fetched.
             xmldoc.LoadXml(xml);
-            var rootNode = xmldoc.FirstChild;//指向<xml>
-            // Only the children of the first node are read. A leading XML declaration would make
-            // FirstChild the declaration, not <xml>.
+            var rootNode = xmldoc.DocumentElement;//指向<xml>
+            // Only the children of the root element are read; a leading XML declaration is
+            // passed over.
             XmlNodeList list = rootNode.ChildNodes;//拿到<xml>下的所有子节点
             foreach (XmlNode node in list)
             {
@@ -194,7 +194,7 @@ namespace System
         /// <returns></returns>
         public static T FromXmlFile<T>(string fileName) where T : class
         {
-            using (IO.FileStream fs = new IO.FileStream(fileName, IO.FileMode.Open))
+            using (IO.FileStream fs = new IO.FileStream(fileName, IO.FileMode.Open, IO.FileAccess.Read))
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
                 return (T)xmlSerializer.Deserialize(fs);

@@ -161,7 +161,7 @@ namespace Framework.Extensions
             return e.GetFields().Skip(1).Where(s => s.Name != "value__").Select(s =>
             {
                 TextValue vs = new TextValue();
-                vs.Text = (s.GetCustomAttributes(typeof(DescriptionAttribute), true).FirstOrDefault() as DescriptionAttribute).Description;
+                vs.Text = (s.GetCustomAttributes(typeof(DescriptionAttribute), true).FirstOrDefault() as DescriptionAttribute)?.Description;
                 vs.Value = s.Name;
                 return vs;
             }).ToList();

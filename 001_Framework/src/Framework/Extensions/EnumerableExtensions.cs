@@ -53,20 +53,20 @@ namespace Framework.Extensions
         }
 
         /// <summary>
-        /// Builds one column per public property of T, named and typed after it. Rows keep the
-        /// source order.
+        /// Builds one column per public property of T, named and typed after it (a nullable type
+        /// by its underlying type, a null value as DBNull). Rows keep the source order.
         /// </summary>
         public static DataTable CopyToDataTable<T>(this IEnumerable<T> array)
         {
             DataTable dt = new DataTable();
             foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(typeof(T)))
-                dt.Columns.Add(property.Name, property.PropertyType);
+                dt.Columns.Add(property.Name, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
 
             foreach (T item in array)
             {
                 DataRow row = dt.NewRow();
                 foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(typeof(T)))
-                    row[property.Name] = property.GetValue(item);
+                    row[property.Name] = property.GetValue(item) ?? DBNull.Value;
                 dt.Rows.Add(row);
             }
             return dt;

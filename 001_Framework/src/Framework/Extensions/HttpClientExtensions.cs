@@ -269,6 +269,9 @@ namespace Framework.Extensions
                 if (response.IsSuccessStatusCode)
                 {
                     //成功,那么执行action回调,完成请求
+                    // The reply has arrived, so a failure in conversion or in action is reported, not
+                    // sent again.
+                    errorCouont = AutoRepeatCount;
                     await HandelSuccessSync(resultType, response, action);
                 }
                 else
@@ -277,10 +280,8 @@ namespace Framework.Extensions
                     // callback is not invoked for it.
                     HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
                     {
-                        // Retries pass null for every handler. From the second attempt on, only
-                        // the handlers set in Init are reached, even if the first call supplied
-                        // its own.
-                        PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction: null, exceptionAction: null, header: null);
+                        // Retries pass on the call's own handlers and header.
+                        PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
@@ -288,9 +289,7 @@ namespace Framework.Extensions
             {
                 HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    // The same null handlers apply here, so a per-call exceptionAction only sees
-                    // failures of the first attempt when AutoRepeatCount is 0.
-                    PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction: null, exceptionAction: null, header: null);
+                    PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -486,7 +485,7 @@ namespace Framework.Extensions
             }
             catch (Exception ex)
             {
-                return HandelException<TResult>(ex, null, null, null);
+                return HandelException<TResult>(ex, httpExceptionAction, exceptionAction, null);
             }
         }
         #endregion
@@ -522,9 +521,8 @@ namespace Framework.Extensions
                     foreach (var key in entity.Keys)
                     {
                         var dataContent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]));
-                        // The disposition is "attachment" with only Name set; the server must
-                        // accept that for plain fields.
-                        dataContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment")
+                        // Each field is a form-data part named by its key.
+                        dataContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                         {
                             Name = key
                         };
@@ -535,10 +533,10 @@ namespace Framework.Extensions
                     foreach (var file in files)
                     {
                         var fileContent = new ByteArrayContent(File.ReadAllBytes(file));
-                        // File parts carry only FileName and no Name, so the server sees no form
-                        // field name for them.
-                        fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment")
+                        // File parts are form-data parts named "file", with their file name.
+                        fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                         {
+                            Name = "file",
                             FileName = Path.GetFileName(file)
                         };
                         content.Add(fileContent);
@@ -582,7 +580,7 @@ namespace Framework.Extensions
                     foreach (var key in entity.Keys)
                     {
                         var dataContent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]));
-                        dataContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment")
+                        dataContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                         {
                             Name = key
                         };
@@ -591,8 +589,9 @@ namespace Framework.Extensions
                     foreach (var file in files)
                     {
                         var fileContent = new ByteArrayContent(File.ReadAllBytes(file));
-                        fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment")
+                        fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                         {
+                            Name = "file",
                             FileName = Path.GetFileName(file)
                         };
                         content.Add(fileContent);
@@ -693,13 +692,16 @@ namespace Framework.Extensions
                 if (response.IsSuccessStatusCode)
                 {
                     //成功,那么执行action回调,完成请求
+                    // The reply has arrived, so a failure in conversion or in action is reported, not
+                    // sent again.
+                    errorCouont = AutoRepeatCount;
                     await HandelSuccessSync(resultType, response, action);
                 }
                 else
                 {
                     HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
                     {
-                        GetAsyncJob(client, url, action, resultType, errorCouont + 1, null, null, null);
+                        GetAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
@@ -707,7 +709,7 @@ namespace Framework.Extensions
             {
                 HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    GetAsyncJob(client, url, action, resultType, errorCouont + 1, null, null, null);
+                    GetAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -796,7 +798,7 @@ namespace Framework.Extensions
             }
             catch (Exception ex)
             {
-                return HandelException<TResult>(ex, null, null, null);
+                return HandelException<TResult>(ex, httpExceptionAction, exceptionAction, null);
             }
         }
         #endregion
@@ -882,6 +884,9 @@ namespace Framework.Extensions
                 if (response.IsSuccessStatusCode)
                 {
                     //成功,那么执行action回调,完成请求
+                    // The reply has arrived, so a failure in conversion or in action is reported, not
+                    // sent again.
+                    errorCouont = AutoRepeatCount;
                     await HandelSuccessSync(resultType, response, action);
                 }
                 else
@@ -890,7 +895,7 @@ namespace Framework.Extensions
                     {
                         // This re-sends the delete request. The server must tolerate the same
                         // delete arriving more than once.
-                        DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, null, null, null);
+                        DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
@@ -898,7 +903,7 @@ namespace Framework.Extensions
             {
                 HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, null, null, null);
+                    DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -985,7 +990,7 @@ namespace Framework.Extensions
             }
             catch (Exception ex)
             {
-                return HandelException<TResult>(ex, null, null, null);
+                return HandelException<TResult>(ex, httpExceptionAction, exceptionAction, null);
             }
         }
         #endregion
@@ -1189,6 +1194,9 @@ namespace Framework.Extensions
                 if (response.IsSuccessStatusCode)
                 {
                     //成功,那么执行action回调,完成请求
+                    // The reply has arrived, so a failure in conversion or in action is reported, not
+                    // sent again.
+                    errorCouont = AutoRepeatCount;
                     await HandelSuccessSync(resultType, response, action);
                 }
                 else
@@ -1197,7 +1205,7 @@ namespace Framework.Extensions
                     {
                         // A retried PUT re-sends the same HttpContent instance, which has already
                         // been read once.
-                        PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, null, null, null);
+                        PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
@@ -1205,7 +1213,7 @@ namespace Framework.Extensions
             {
                 HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, null, null, null);
+                    PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -1394,7 +1402,7 @@ namespace Framework.Extensions
             }
             catch (Exception ex)
             {
-                return HandelException<TResult>(ex, null, null, null);
+                return HandelException<TResult>(ex, httpExceptionAction, exceptionAction, null);
             }
         }
         #endregion
@@ -1626,8 +1634,8 @@ namespace Framework.Extensions
             Action<Exception> exceptionAction = null, Action faildAction = null)
         {
             // Exceptions (network errors, parse errors inside HandelSuccessSync, exceptions thrown
-            // by the callback) follow the same retry count as failing statuses. A callback that
-            // throws therefore causes the request to be sent again.
+            // by the callback) follow the same retry count as failing statuses. The jobs set the
+            // count to AutoRepeatCount once a reply has arrived, so only a failed send is retried.
             if (AutoRepeatCount > errorCouont)
             {
                 errorCouont++;
@@ -1729,8 +1737,7 @@ namespace Framework.Extensions
         private static TResult HandelException<TResult>(Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null, Action faildAction = null)
         {
-            // Every caller in this class passes null for all three delegates, so the static
-            // ExceptionAction from Init is the only handler reached here.
+            // The call's own exceptionAction wins over the static ExceptionAction from Init.
             if (exceptionAction != null)
             {
                 exceptionAction(ex);

@@ -300,6 +300,9 @@ namespace Framework.Extensions
                 HttpResponseMessage response = await client.PostAsync(url, httpContent);
                 if (response.IsSuccessStatusCode)
                 {
+                    // The reply has arrived, so a failure in conversion or in action is reported, not
+                    // sent again.
+                    errorCouont = AutoRepeatCount;
                     await HandelSuccessSync(resultType, response, action);
                 }
                 else
@@ -308,17 +311,17 @@ namespace Framework.Extensions
                     // method to repeat.
                     HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
                     {
-                        PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1);
+                        PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
             catch (Exception ex)
             {
-                // Exceptions from conversion or from the caller's action also arrive here and
-                // count toward retries, which sends the request again.
+                // Exceptions from conversion or from the caller's action also arrive here; they
+                // are reported without a retry, since the count was set to AutoRepeatCount.
                 HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1);
+                    PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -554,10 +557,10 @@ namespace Framework.Extensions
             }
             catch (Exception ex)
             {
-                // Only the global ExceptionAction sees this exception, because the per-call
-                // exceptionAction is not passed on. The caller gets default(TResult), for example
-                // null for classes and 0 for int.
-                return HandelException<TResult>(ex);
+                // The per-call exceptionAction sees this exception first, else the global
+                // ExceptionAction. The caller gets default(TResult), for example null for classes
+                // and 0 for int.
+                return HandelException<TResult>(ex, httpExceptionAction, exceptionAction);
             }
         }
 
@@ -612,7 +615,7 @@ namespace Framework.Extensions
                         {
                             Headers =
                             {
-                                ContentDisposition=new ContentDispositionHeaderValue("attachment")
+                                ContentDisposition=new ContentDispositionHeaderValue("form-data")
                                 {
                                     Name=key
                                 }
@@ -630,8 +633,9 @@ namespace Framework.Extensions
                         {
                             Headers =
                             {
-                                ContentDisposition=new ContentDispositionHeaderValue("attachment")
+                                ContentDisposition=new ContentDispositionHeaderValue("form-data")
                                 {
+                                    Name="file",
                                     FileName=Path.GetFileName(file)
                                 }
                             }
@@ -691,7 +695,7 @@ namespace Framework.Extensions
                         {
                             Headers =
                             {
-                                ContentDisposition=new ContentDispositionHeaderValue("attachment")
+                                ContentDisposition=new ContentDispositionHeaderValue("form-data")
                                 {
                                     Name=key
                                 }
@@ -707,8 +711,9 @@ namespace Framework.Extensions
                         {
                             Headers =
                             {
-                                ContentDisposition=new ContentDispositionHeaderValue("attachment")
+                                ContentDisposition=new ContentDispositionHeaderValue("form-data")
                                 {
+                                    Name="file",
                                     FileName=Path.GetFileName(file)
                                 }
                             }
@@ -834,13 +839,16 @@ namespace Framework.Extensions
                 HttpResponseMessage response = await client.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {
+                    // The reply has arrived, so a failure in conversion or in action is reported, not
+                    // sent again.
+                    errorCouont = AutoRepeatCount;
                     await HandelSuccessSync(resultType, response, action);
                 }
                 else
                 {
                     HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
                     {
-                        GetAsyncJob(client, url, action, resultType, errorCouont + 1);
+                        GetAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
@@ -848,7 +856,7 @@ namespace Framework.Extensions
             {
                 HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    GetAsyncJob(client, url, action, resultType, errorCouont + 1);
+                    GetAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -961,7 +969,7 @@ namespace Framework.Extensions
             }
             catch (Exception ex)
             {
-                return HandelException<TResult>(ex);
+                return HandelException<TResult>(ex, httpExceptionAction, exceptionAction);
             }
         }
 
@@ -1069,13 +1077,16 @@ namespace Framework.Extensions
                 HttpResponseMessage response = await client.DeleteAsync(url);
                 if (response.IsSuccessStatusCode)
                 {
+                    // The reply has arrived, so a failure in conversion or in action is reported, not
+                    // sent again.
+                    errorCouont = AutoRepeatCount;
                     await HandelSuccessSync(resultType, response, action);
                 }
                 else
                 {
                     HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
                     {
-                        DeleteAsyncJob(client, url, action, resultType, errorCouont + 1);
+                        DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
@@ -1083,7 +1094,7 @@ namespace Framework.Extensions
             {
                 HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    DeleteAsyncJob(client, url, action, resultType, errorCouont + 1);
+                    DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -1196,7 +1207,7 @@ namespace Framework.Extensions
             }
             catch (Exception ex)
             {
-                return HandelException<TResult>(ex);
+                return HandelException<TResult>(ex, httpExceptionAction, exceptionAction);
             }
         }
 
@@ -1440,13 +1451,16 @@ namespace Framework.Extensions
                 HttpResponseMessage response = await client.PutAsync(url, httpContent);
                 if (response.IsSuccessStatusCode)
                 {
+                    // The reply has arrived, so a failure in conversion or in action is reported, not
+                    // sent again.
+                    errorCouont = AutoRepeatCount;
                     await HandelSuccessSync(resultType, response, action);
                 }
                 else
                 {
                     HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
                     {
-                        PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1);
+                        PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
@@ -1454,7 +1468,7 @@ namespace Framework.Extensions
             {
                 HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1);
+                    PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -1696,7 +1710,7 @@ namespace Framework.Extensions
             }
             catch (Exception ex)
             {
-                return HandelException<TResult>(ex);
+                return HandelException<TResult>(ex, httpExceptionAction, exceptionAction);
             }
         }
 
@@ -1859,9 +1873,9 @@ namespace Framework.Extensions
         /// <param name="ex"></param>
         private static void HandelExceptionAync(int errorCouont, Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null, Action faildAction = null)
         {
-            // This follows the same count rule as for HTTP status failures. It applies to any
-            // exception from sending or from handling the success result, including a failed
-            // conversion or an exception thrown by the caller's action.
+            // This follows the same count rule as for HTTP status failures. An exception from
+            // handling the success result (a failed conversion, or one thrown by the caller's
+            // action) comes with the count at AutoRepeatCount, so it is reported, not retried.
             if (AutoRepeatCount > errorCouont)
             {
                 errorCouont++;

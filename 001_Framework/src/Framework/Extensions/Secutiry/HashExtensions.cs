@@ -19,8 +19,9 @@ namespace Framework.Extensions.Secutiry {
 
         public static string GetMd5(byte[] bytes) {
             var builder = new StringBuilder();
-            var md5 = new MD5CryptoServiceProvider();
-            bytes = md5.ComputeHash(bytes);
+            using (var md5 = new MD5CryptoServiceProvider()) {
+                bytes = md5.ComputeHash(bytes);
+            }
             foreach (var bt in bytes) {
                 builder.AppendFormat("{0:x2}", bt);
             }

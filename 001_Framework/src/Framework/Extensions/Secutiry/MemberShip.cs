@@ -23,8 +23,9 @@ namespace Framework.Extensions.Secutiry {
         /// <returns>密盐字符串</returns>
         public static string GenerateSalt(this int saltLength) {
             var byData = new Byte[saltLength];
-            var provider = new RNGCryptoServiceProvider();
-            provider.GetBytes(byData);
+            using (var provider = new RNGCryptoServiceProvider()) {
+                provider.GetBytes(byData);
+            }
 
             return Convert.ToBase64String(byData);
         }

@@ -9,9 +9,10 @@ namespace Framework.Extensions.Secutiry {
         private readonly string _publicKey;
         public RsaExtensions() {
             //生成秘钥
-            RSACryptoServiceProvider rsaProvider = new RSACryptoServiceProvider();
-            _publicKey = rsaProvider.ToXmlString(false);
-            _privateKey = rsaProvider.ToXmlString(true);
+            using (RSACryptoServiceProvider rsaProvider = new RSACryptoServiceProvider()) {
+                _publicKey = rsaProvider.ToXmlString(false);
+                _privateKey = rsaProvider.ToXmlString(true);
+            }
         }
         public string PublicKey {
             get {
@@ -182,9 +183,10 @@ namespace Framework.Extensions.Secutiry {
         /// <param name="privateKey"></param>
         /// <returns></returns>
         public static byte[] SignData(byte[] source, string hashType, string privateKey) {
-            var provider = new RSACryptoServiceProvider();
-            provider.FromXmlString(privateKey);
-            return provider.SignData(source, hashType);
+            using (var provider = new RSACryptoServiceProvider()) {
+                provider.FromXmlString(privateKey);
+                return provider.SignData(source, hashType);
+            }
         }
 
         /// <summary>
@@ -196,9 +198,10 @@ namespace Framework.Extensions.Secutiry {
         /// <param name="publicKey"></param>
         /// <returns></returns>
         public static bool VerifyData(byte[] source, byte[] signData, string hashType, string publicKey) {
-            var provider = new RSACryptoServiceProvider();
-            provider.FromXmlString(publicKey);
-            return provider.VerifyData(source, hashType, signData);
+            using (var provider = new RSACryptoServiceProvider()) {
+                provider.FromXmlString(publicKey);
+                return provider.VerifyData(source, hashType, signData);
+            }
         }
 
         /// <summary>
