@@ -203,6 +203,7 @@ namespace LorvaRel.Tests
         {
             Assert.Equal("小快板", TempoInfo.Get(120));
             Assert.Equal("庄板", TempoInfo.Get(40));
+            Assert.Equal("很快", TempoInfo.Get(150));
             Assert.Equal("", TempoInfo.Get(300));
         }
 

@@ -47,7 +47,7 @@ namespace Evderix.Shared
             result.Add(new Tempo() { Start = 101, End = 125, CN = "小快板", EN = "Allegretto" });
             result.Add(new Tempo() { Start = 111, End = 50, CN = "快板", EN = "Animato" });
             result.Add(new Tempo() { Start = 126, End = 138, CN = "快板", EN = "Allegro" });
-            result.Add(new Tempo() { Start = 139, End = 139, CN = "很快", EN = "Allegro Assai" });
+            result.Add(new Tempo() { Start = 139, End = 159, CN = "很快", EN = "Allegro Assai" });
             result.Add(new Tempo() { Start = 160, End = 168, CN = "有生气地", EN = "Vivace" });
 
             result.Add(new Tempo() { Start = 169, End = 192, CN = "急板", EN = "Presto" });
