@@ -105,6 +105,8 @@ namespace Phone
         public static void Install(MainLoop loop, Action<string> report)
         {
             Device.PlatformServices = new Platform(loop, report);
+            // Animations run on this phone's main thread, not on a phone started before it.
+            Ticker.SetDefault(null);
             Device.Info = new PhoneDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
         }

@@ -43,6 +43,12 @@ namespace LorvaRel.Tests
             var silent = TestData.Pcm(0, 0);
             WAVFile.AdjustSoundVolume(silent);
             Assert.All(silent, b => Assert.Equal(0, b));
+            // The deeper trough sets the gain, so it stays inside the 16-bit range.
+            var trough = TestData.Pcm(10000, -20000);
+            WAVFile.AdjustSoundVolume(trough);
+            Assert.Equal(new short[] { 10000, -20000 }, new[] { TestData.Sample(trough, 0), TestData.Sample(trough, 1) });
+            var negative = WAVFile.MergeAudios(new List<byte[]> { TestData.Pcm(-100, -200), TestData.Pcm(0, 0) });
+            Assert.True(TestData.Sample(negative, 1) < TestData.Sample(negative, 0) && TestData.Sample(negative, 0) < 0);
         }
 
         [Fact]
@@ -55,6 +61,7 @@ namespace LorvaRel.Tests
             WAVFile.SetSteamSound(wav, data, 6);
             Assert.Equal(7, TestData.Sample(data, 3));
             WAVFile.SetSteamSound(null, data, 0);
+            Assert.Equal(TestData.Pcm(7, 8, 9), WAVFile.LoadDataFromStream(new MemoryStream(Enumerable.Repeat((byte)1, 44).Concat(TestData.Pcm(7, 8, 9)).ToArray())));
             Assert.Equal((4, 4), (5.Fix2(), 4.Fix2()));
         }
 
@@ -97,6 +104,9 @@ namespace LorvaRel.Tests
             {
                 var tempo = TempoConfig.GetData(i);
                 Assert.Equal(tempo.MaxStep, tempo.Chord.Count);
+                // A step is a rest (0) or strings 1 to 6, and a strum step ends with its negative code.
+                Assert.All(tempo.Chord, step => Assert.True(step.SequenceEqual(new[] { 0 }) ||
+                    step.Take(step.Count - (tempo.IsStrum ? 1 : 0)).All(s => s >= 1 && s <= 6) && (!tempo.IsStrum || step.Last() < 0)));
             }
             Assert.Equal(90, TempoConfig.Data.Count);
         }
@@ -149,9 +159,10 @@ namespace LorvaRel.Tests
             db.CreateTableAsync<Row>().Wait();
             db.Save(new Row { Id = "a", Name = "one" }, r => r.Id == "a");
             db.Save(new Row { Id = "b", Name = "two" }, r => r.Id == "b");
-            Assert.True(SpinWait.SpinUntil(() => db.List<Row>().Count == 2, 5000));
+            Assert.Equal(2, db.List<Row>().Count);
             db.Save(new Row { Id = "a", Name = "uno" }, r => r.Id == "a");
-            Assert.True(SpinWait.SpinUntil(() => db.Get(new Row(), r => r.Id == "a").Name == "uno", 5000));
+            Assert.Equal("uno", db.Get(new Row(), r => r.Id == "a").Name);
+            Assert.Throws<AggregateException>(() => db.Save(new Row { Id = "b", Name = "dos" }, r => r.Name == "none"));
             Assert.Equal(new[] { "b" }, db.List<Row>(r => r.Name == "two").Select(r => r.Id));
             Assert.Null(db.Get(new Row(), r => r.Id == "c"));
         }

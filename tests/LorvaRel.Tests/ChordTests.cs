@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using LorvaRel.Models;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using XamarinFramework.Services;
@@ -42,6 +44,36 @@ namespace LorvaRel.Tests
             Assert.Equal(new[] { ((string)null, "StringClose.png"), ("60", "Note0.png"), ("64", "Note1.png"), ("67", "StringOpen.png"), ("72", "Note0.png"), ("76", "StringOpen.png") }, Notes(phone));
             Assert.Contains("Label: 第3品", phone.Command("pick chordType 1"));
             Assert.Equal(new[] { "60", "67", "72", "76", "79" }, Notes(phone).Where(n => n.midi != null).Select(n => n.midi));
+            phone.NoCrash();
+        }
+
+        [Fact]
+        public void APickedPositionShowsItsShapeWhateverOrderTheShapesAreStoredIn()
+        {
+            string Reversed(string json) => new JArray(JArray.Parse(json).Reverse()).ToString(Formatting.None);
+            using var phone = Phones.Open("和弦", "ChordSetting", db =>
+            {
+                string Column(string name) => db.ExecuteScalar<string>($"SELECT {name} FROM Chord WHERE Step = ? AND Name = ?", 0, "maj");
+                db.Execute("UPDATE Chord SET Fret = ?, Data = ? WHERE Step = ? AND Name = ?", Reversed(Column("Fret")), Reversed(Column("Data")), 0, "maj");
+            });
+            Assert.Contains("Label: 第1品", phone.Screen());
+            Assert.Equal(new[] { "60", "64", "67", "72", "76" }, Notes(phone).Where(n => n.midi != null).Select(n => n.midi));
+            phone.Command("pick chordType 1");
+            Assert.Equal(new[] { "60", "67", "72", "76", "79" }, Notes(phone).Where(n => n.midi != null).Select(n => n.midi));
+        }
+
+        [Fact]
+        public void ClosingThePickerOrTheSettingsTwiceQuicklyKeepsTheFirstClose()
+        {
+            using var phone = ChordPage();
+            phone.Command("tap Cmaj");
+            phone.Command("pick listKey 2");
+            phone.CloseTwice();
+            Assert.Contains("[Dmaj]", phone.Command("show"));
+            phone.Command("tap Setting.png");
+            phone.Command("tap flatModel");
+            phone.CloseTwice();
+            Assert.Equal(typeof(ToolsPage.ChordPage.IndexPage), phone.TopPage.GetType());
             phone.NoCrash();
         }
 

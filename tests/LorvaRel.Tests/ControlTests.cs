@@ -76,6 +76,41 @@ namespace LorvaRel.Tests
             Assert.Equal(0, toggle.SelectedIndex);
             phone.OnMain(() => { phone.Tap(((IElementController)toggle).Descendants().OfType<Label>().Last()); return 0; });
             Assert.True(toggle.IsToggled);
+            Assert.True((bool)toggle.GetValue(XamarinFramework.Controls.Switch.IsToggledProperty));
+        }
+
+        [Fact]
+        public void ANavigationBarTemplateReplacesTheOneBefore()
+        {
+            var (phone, bar) = Showing(() => new NavigatioinBar { CenterType = ItemType.Template, LeftType = ItemType.Template, RightType = ItemType.Template });
+            using var _ = phone;
+            DataTemplate Template(string text) => new DataTemplate(() => new Label { Text = text });
+            string[] Texts() => phone.OnMain(() => ((IElementController)bar).Descendants().OfType<Label>().Select(l => l.Text).ToArray());
+            phone.OnMain(() =>
+            {
+                bar.CenterItemTemplate = Template("c1");
+                bar.CenterItemTemplate = Template("c2");
+                bar.LeftItemTemplate = Template("l1");
+                bar.LeftItemTemplate = Template("l2");
+                bar.RightItemTemplate = Template("r1");
+                bar.RightItemTemplate = Template("r2");
+                return 0;
+            });
+            Assert.Equal(new[] { "c2", "l2", "r2" }, Texts().OrderBy(t => t));
+            phone.OnMain(() => { bar.CenterItemTemplate = null; bar.LeftItemTemplate = null; bar.RightItemTemplate = null; return 0; });
+            Assert.Empty(Texts());
+        }
+
+        [Fact]
+        public void AResizedLedIsPaintedAgain()
+        {
+            var (phone, leds) = Showing(() => new LorvaRel.Library.Controls.LedBeat { Config = new List<LorvaRel.Library.Controls.LedBeat.LedState> { LorvaRel.Library.Controls.LedBeat.LedState.Strong } });
+            using var _ = phone;
+            var light = (SkiaSharp.Views.Forms.SKCanvasView)leds.Children[0];
+            bool Painted() => phone.OnMain(() => { using var bitmap = SkiaSharp.SKBitmap.FromImage(light.Snapshot); return bitmap.Pixels.Any(p => p.Alpha > 0); });
+            Assert.True(Painted());
+            phone.OnMain(() => { leds.Layout(new Rectangle(0, 0, 200, 100)); return 0; });
+            Assert.True(Painted());
         }
 
         [Fact]

@@ -81,6 +81,10 @@ namespace LorvaRel.Tests
         {
             using var phone = Phones.Start();
             phone.Command("tap 计拍器");
+            // Shown again after another page, the page still counts each tap once.
+            phone.OnMain(() => phone.App.MainPage.Navigation.PushAsync(new ContentPage()));
+            phone.Command("show");
+            phone.Command("back");
             Assert.Contains("lblState: 停止", phone.Command("tap tapStart"));
             phone.Command("wait 4700");
             var ripple = phone.OnMain(() => phone.Find("ripple"));
@@ -100,6 +104,22 @@ namespace LorvaRel.Tests
             Assert.Contains("lblState: 开始", screen);
             foreach (var figure in new[] { "txtAvgBPM", "txtLastBPM", "txtLastBPMDiff", "txtAvgBPMDiff", "txtTotalHits" })
                 Assert.Contains($"{figure}: 0\n", screen);
+            phone.NoCrash();
+        }
+
+        [Fact]
+        public void BpmCounterStoppedRightAfterATapOrDuringTheCountdownStaysStopped()
+        {
+            using var phone = Phones.Start();
+            phone.Command("tap 计拍器");
+            phone.Command("tap tapStart");
+            phone.Command("wait 4700");
+            phone.OnMain(() => { phone.Tap(phone.Find("ripple")); phone.Tap(phone.Find("tapStart")); return 0; });
+            Assert.Contains("txtTotalHits: 0\n", phone.Command("wait 800"));
+
+            phone.OnMain(() => { phone.Tap(phone.Find("tapStart")); phone.Tap(phone.Find("tapStart")); return 0; });
+            Assert.Contains("lblState: 开始", phone.Command("wait 5000"));
+            Assert.False(phone.OnMain(() => ((VisualElement)phone.Find("ripple")).IsEnabled));
             phone.NoCrash();
         }
 

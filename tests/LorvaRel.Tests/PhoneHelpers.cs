@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using SQLite;
 using Xunit;
 
 // The app, its settings and the HTTP helpers keep static state: the tests run one at a time.
@@ -28,22 +29,30 @@ namespace LorvaRel.Tests
         }
 
         /// <summary>A phone started against a server whose update is not newer, so no dialog covers the home page.</summary>
-        public static (ApiServer.Server, Phone.Phone) Home()
+        public static (ApiServer.Server, Phone.Phone) Home(Action<JObject> change = null)
         {
-            var server = Server(d => d["Latest"]["Version"] = "1.0.0.0");
+            var server = Server(d => { d["Latest"]["Version"] = "1.0.0.0"; change?.Invoke(d); });
             return (server, Start(server));
         }
 
-        /// <summary>A started phone on one of the home page's tools, its saved settings cleared first.</summary>
-        public static Phone.Phone Open(string tool, string settingKey)
+        /// <summary>A started phone on one of the home page's tools, its saved settings cleared first
+        /// and the database it copied changed as a test needs.</summary>
+        public static Phone.Phone Open(string tool, string settingKey, Action<SQLiteConnection> changeDatabase = null)
         {
             new XamarinFramework.Extensions.SettingsExtensions().Remove(settingKey);
-            var phone = Start();
+            var folder = NewFolder();
+            var phone = Start(folder: folder);
+            if (changeDatabase != null)
+                using (var db = new SQLiteConnection(Path.Combine(folder, "data", "Documents", "Base"))) changeDatabase(db);
             phone.Command("tap " + tool);
             return phone;
         }
 
         public static string[] Says(this Phone.Phone phone) { lock (phone.Reports) return phone.Reports.ToArray(); }
+
+        /// <summary>Two taps on the page's close button before it has gone.</summary>
+        public static void CloseTwice(this Phone.Phone phone) =>
+            phone.OnMain(() => { var close = phone.Find("Close.png"); phone.Tap(close); phone.Tap(close); return 0; });
 
         public static void NoCrash(this Phone.Phone phone) => Assert.DoesNotContain(phone.Says(), r => r.StartsWith("crash") || r.StartsWith("command failed"));
     }

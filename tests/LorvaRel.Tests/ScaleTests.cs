@@ -68,6 +68,23 @@ namespace LorvaRel.Tests
         }
 
         [Fact]
+        public void TuningsAreThoseOfTheGuitarAndAPickerClosedTwiceClosesOnce()
+        {
+            using var phone = Phones.Open("音阶", "ScaleSetting", db =>
+                db.Execute("INSERT INTO Tunings VALUES (?, ?, ?, ?, ?)", "9", "另一种乐器", "[53,58,63,68,72,77]", 0, 1));
+            Assert.Contains("lblTuningName: 标准", phone.Screen());
+            Assert.Equal(Expected(new[] { 52, 57, 62, 67, 71, 76 }, 0, 0, 2, 4, 5, 7, 9, 11), Notes(phone).Select(n => int.Parse(n.ClassId)).OrderBy(m => m));
+            Assert.Contains("SfListView#listData: 2 items", phone.Command("tap 调弦"));
+            phone.Command("pick listData 1");
+            phone.Command("tap btnKey");
+            phone.CloseTwice();
+            var screen = phone.Command("show");
+            Assert.Contains("lblTuningName: 开放E", screen);
+            Assert.Contains("btnKey: [C]", screen);
+            phone.NoCrash();
+        }
+
+        [Fact]
         public void SettingsAreSavedAndRedrawThePage()
         {
             using var phone = ScalePage();

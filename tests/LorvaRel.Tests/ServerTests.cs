@@ -51,6 +51,8 @@ namespace LorvaRel.Tests
             using var phone = Phones.Start(server);
             phone.Command("tap 知识库");
             Assert.Equal("toast: 签名错误", phone.Says().Last());
+            phone.Command("pull pullToRefresh");
+            phone.Command("more listKnowledge");
             phone.NoCrash();
         }
 

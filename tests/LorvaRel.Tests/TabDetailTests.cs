@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using LorvaRel.Library.Controls;
 using Xamarin.Forms;
 using Xunit;
@@ -7,9 +8,9 @@ namespace LorvaRel.Tests
 {
     public class TabDetailTests
     {
-        static (ApiServer.Server, Phone.Phone) OpenTab(string title)
+        static (ApiServer.Server, Phone.Phone) OpenTab(string title, System.Action<JObject> change = null)
         {
-            var (server, phone) = Phones.Home();
+            var (server, phone) = Phones.Home(change);
             phone.Command("tap 吉他谱");
             phone.Command("type search " + title);
             phone.Command("tap " + title);
@@ -58,6 +59,20 @@ namespace LorvaRel.Tests
             {
                 Assert.Contains(phone.Says(), r => r.StartsWith("toast: 出错了:System.ArgumentOutOfRangeException") && r.Contains("string 7"));
                 Assert.Empty(Lines(phone));
+            }
+        }
+
+        [Fact]
+        public void AScoreWithNoTracksIsToldWithoutACrash()
+        {
+            var (server, phone) = OpenTab("小星星", d => d["Tabs"][0]["Score"]["Tracks"] = new JArray());
+            using (server)
+            using (phone)
+            {
+                Assert.Contains(phone.Says(), r => r.StartsWith("toast: ") && r.Contains("out of range"));
+                Assert.Empty(Lines(phone));
+                Assert.DoesNotContain("loadingPannel", phone.Screen());
+                phone.NoCrash();
             }
         }
     }

@@ -45,8 +45,9 @@ namespace LorvaRel.GuitarTab
 			this.dialogs = DependencyService.Get<IDialogs>();
 
 			InitializeComponent();
-			// The download runs off the UI thread. Parsing, rendering and every change to controls
-			// are sent back to the main thread.
+			// The download and parsing run off the UI thread, so a bad score or one with no tracks
+			// ends in the toast below. Rendering and every change to controls are sent back to the
+			// main thread.
 			Task.Run(() =>
 			{
 				try
@@ -61,16 +62,15 @@ namespace LorvaRel.GuitarTab
 						{
 							throw new Exception("当前文件不存在");
 						}
+						var score = response.FromScoreJson();
+						// Only the first track is rendered.
+						var track = score.Tracks[0];
 						MainThread.BeginInvokeOnMainThread(() =>
 						{
-							var score = response.FromScoreJson();
 							this.NavigatioinBar.CenterText = score.ScoreInfo.Title;
 
 							ScoreRenderer renderer = new ScoreRenderer(new LayoutSetting((float)DeviceDisplay.MainDisplayInfo.Width));
 
-							// Only the first track is rendered. A score with no tracks throws
-							// here.
-							var track = score.Tracks[0];
 							var images = new List<SKImage>();
 							renderer.PreRender += r => { };
 							renderer.PartialRenderFinished += r =>

@@ -94,8 +94,9 @@ namespace LorvaRel.Knowledge
         {
             this.listKnowledge.IsBusy = true;
             // SelectedIndex picks the entry in categoryRequest.Data, so it relies on the tab
-            // titles being built from that same list in the same order.
-            Guid? category_id = categoryRequest.Data[this.listCategory.SelectedIndex]?.Id;
+            // titles being built from that same list in the same order. With no categories
+            // loaded there is nothing to fetch.
+            Guid? category_id = categoryRequest.Data?[this.listCategory.SelectedIndex]?.Id;
             if (category_id != null)
             {
                 var request = new ModelBase<KnowledgeList.Request>()

@@ -21,7 +21,8 @@ namespace LorvaRel.Library
             // Headroom scales with track count, e.g. max 20000 and two tracks gives 20000 - 16383
             // = 3617 and coef about 0.82.
             var newMaxvalue = (short)(maxValue - (short.MaxValue / (short)datas.Count));
-            double coef = Math.Abs(1.0 - ((double)newMaxvalue / (double)maxValue));
+            // Silent tracks (peak 0) are mixed as they are.
+            double coef = maxValue == 0 ? 1 : Math.Abs(1.0 - ((double)newMaxvalue / (double)maxValue));
             // Max throws on an empty list, and dividing by a count of zero would too, so at least
             // one track is required.
             var bytes = new byte[datas.Max(s => s.Length)];
@@ -44,8 +45,7 @@ namespace LorvaRel.Library
         }
 
         /// <summary>
-        /// Only the positive peak counts here; the result is 0 when every sample is zero or
-        /// negative.
+        /// The peak magnitude, positive or negative; the result is 0 when every sample is zero.
         /// </summary>
         private static int Highest16BitSampleValue(List<byte[]> datas)
         {
@@ -54,7 +54,7 @@ namespace LorvaRel.Library
             {
                 for (int index = 0; index < item.Length; index += 2)
                 {
-                    result = Math.Max(result, Get16BitSampleValue(item, index));
+                    result = Math.Max(result, Math.Abs(Get16BitSampleValue(item, index)));
                 }
             });
             return result;
@@ -110,9 +110,10 @@ namespace LorvaRel.Library
         /// <returns>The data from file.</returns>
         public static byte[] LoadDataFromStream(Stream stream)
         {
-            // Result length is the stream length minus the 44-byte header.
+            // Result length is the stream length minus the 44-byte header, which is skipped.
             var result = new byte[stream.Length - 44];
-            stream.Read(result, 44, result.Length - 44);
+            stream.Position = 44;
+            stream.Read(result, 0, result.Length);
             return result;
         }
 
@@ -121,16 +122,18 @@ namespace LorvaRel.Library
             var maxValue = 0;
             for (int index = 0; index < data.Length; index += 2)//一个sample 2byte
             {
-                maxValue = Math.Max(maxValue, Get16BitSampleValue(data, index));
+                maxValue = Math.Max(maxValue, Math.Abs(Get16BitSampleValue(data, index)));
             }
             if (maxValue == 0)
             {
                 return;
             }
             // Integer division gives a whole-number gain, e.g. peak 10000 gives 32767 / 10000 = 3,
-            // so quiet audio is boosted in whole steps only.
+            // so quiet audio is boosted in whole steps only. The peak is taken on both sides, so
+            // the gain never pushes a trough past the 16-bit range; a full-scale trough gives 0,
+            // which leaves the audio as it is.
             int coef = short.MaxValue / maxValue;
-            if (coef != 1)
+            if (coef > 1)
             {
                 for (int index = 0; index < data.Length; index += 2)//一个sample 2byte
                 {

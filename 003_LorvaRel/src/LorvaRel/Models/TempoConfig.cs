@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace LorvaRel.Models
 {
@@ -123,50 +124,47 @@ namespace LorvaRel.Models
 
                 Tempo tempo = new Tempo();
                 tempo.IsStrum = true;
-                // As in the patterns below, the strum code follows the strings with no ',' between
-                // them, and no '-' ends the last step.
-                tempo.Data = $"1,2,3{(int)StrumType.Down}-" +
-                $"1,2,3{(int)StrumType.Up}-" +
-                $"1,2,3{(int)StrumType.DownWithCut}-" +
-                $"1,2,3{(int)StrumType.Up}-" +
-                $"1,2,3{(int)StrumType.Down}-" +
-                $"1,2,3{(int)StrumType.Up}-" +
-                $"1,2,3{(int)StrumType.DownWithCut}-" +
-                $"1,2,3{(int)StrumType.Up}";
+                // Each strum step lists its strings, then a ',' and the negative strum code; no '-'
+                // ends the last step.
+                tempo.Data = $"1,2,3,{(int)StrumType.Down}-" +
+                $"1,2,3,{(int)StrumType.Up}-" +
+                $"1,2,3,{(int)StrumType.DownWithCut}-" +
+                $"1,2,3,{(int)StrumType.Up}-" +
+                $"1,2,3,{(int)StrumType.Down}-" +
+                $"1,2,3,{(int)StrumType.Up}-" +
+                $"1,2,3,{(int)StrumType.DownWithCut}-" +
+                $"1,2,3,{(int)StrumType.Up}";
 
                 list1.Add(tempo);
                 var list2 = Data;
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
-                // Here no ',' separates the strings from the strum code, so "5,4,3" plus -1
-                // becomes the text "5,4,3-1". The '-' of the code then splits into a separate step
-                // with value 1, not a strum marker.
-                tempo.Data = $"5,4,3{(int)StrumType.Down}-0-" +
-                $"5,4,3{(int)StrumType.Down}-0-" +
-                $"3,2,1{(int)StrumType.Down}-0-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"5,4,3{(int)StrumType.Down}-0-" +
-                $"5,4,3{(int)StrumType.Down}-0-" +
-                $"3,2,1{(int)StrumType.Down}-0-" +
-                $"5,4,3{(int)StrumType.Down}-0";
+                tempo.Data = $"5,4,3,{(int)StrumType.Down}-0-" +
+                $"5,4,3,{(int)StrumType.Down}-0-" +
+                $"3,2,1,{(int)StrumType.Down}-0-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"5,4,3,{(int)StrumType.Down}-0-" +
+                $"5,4,3,{(int)StrumType.Down}-0-" +
+                $"3,2,1,{(int)StrumType.Down}-0-" +
+                $"5,4,3,{(int)StrumType.Down}-0";
                 list2.Add(tempo);
 
                 var list3 = Data;
                 tempo = new Tempo();
 
                 tempo.IsStrum = true;
-                tempo.Data = $"3,2,1{(int)StrumType.Down}-0-" +
-                $"3,2,1{(int)StrumType.DownWithCut}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-0-" +
-                $"3,2,1{(int)StrumType.DownWithCut}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}";
+                tempo.Data = $"3,2,1,{(int)StrumType.Down}-0-" +
+                $"3,2,1,{(int)StrumType.DownWithCut}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-0-" +
+                $"3,2,1,{(int)StrumType.DownWithCut}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}";
 
                 list3.Add(tempo);
 
@@ -174,20 +172,20 @@ namespace LorvaRel.Models
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
-                tempo.Data = $"3,2,1{(int)StrumType.Down}-0-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.DownWithCut}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-0-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.DownWithCut}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}";
+                tempo.Data = $"3,2,1,{(int)StrumType.Down}-0-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.DownWithCut}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-0-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.DownWithCut}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}";
 
                 list4.Add(tempo);
 
@@ -195,95 +193,93 @@ namespace LorvaRel.Models
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
-                tempo.Data = $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}";
+                tempo.Data = $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}";
                 list5.Add(tempo);
 
                 var list6 = Data;
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
-                // The step ending in Up has no '-' before the next group, so two groups join into
-                // one step text.
-                tempo.Data = $"3,2,1{(int)StrumType.Down}-0-0-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-0-0-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-0-0-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-0-0-" +
-                $"3,2,1{(int)StrumType.Up}" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}";
+                tempo.Data = $"3,2,1,{(int)StrumType.Down}-0-0-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-0-0-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-0-0-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-0-0-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}";
 
                 list6.Add(tempo);
                 var list7 = Data;
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
-                tempo.Data = $"4,3,2{(int)StrumType.Down}-0-" +
-                $"4,3,2{(int)StrumType.Up}-" +
-                $"4,3,2{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"4,3,2{(int)StrumType.Down}-0-" +
-                $"4,3,2{(int)StrumType.Up}-" +
-                $"4,3,2{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}";
+                tempo.Data = $"4,3,2,{(int)StrumType.Down}-0-" +
+                $"4,3,2,{(int)StrumType.Up}-" +
+                $"4,3,2,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"4,3,2,{(int)StrumType.Down}-0-" +
+                $"4,3,2,{(int)StrumType.Up}-" +
+                $"4,3,2,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}";
 
                 list7.Add(tempo);
 
                 var list8 = Data;
                 tempo = new Tempo();
                 tempo.IsStrum = true;
-                tempo.Data = $"3,2,1{(int)StrumType.Down}-0-0-0-" +
-                $"3,2,1{(int)StrumType.DownWithCut}-0-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-0-0-0-" +
-                $"3,2,1{(int)StrumType.DownWithCut}-0-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}";
+                tempo.Data = $"3,2,1,{(int)StrumType.Down}-0-0-0-" +
+                $"3,2,1,{(int)StrumType.DownWithCut}-0-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-0-0-0-" +
+                $"3,2,1,{(int)StrumType.DownWithCut}-0-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}";
 
                 list8.Add(tempo);
                 var list9 = Data;
                 tempo = new Tempo();
                 tempo.IsStrum = true;
-                tempo.Data = $"3,2,1{(int)StrumType.Down}-0-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}-" +
-                $"3,2,1{(int)StrumType.Down}-" +
-                $"3,2,1{(int)StrumType.Up}";
+                tempo.Data = $"3,2,1,{(int)StrumType.Down}-0-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}-" +
+                $"3,2,1,{(int)StrumType.Down}-" +
+                $"3,2,1,{(int)StrumType.Up}";
                 list9.Add(tempo);
 
                 var list10 = Data;
                 tempo = new Tempo();
                 tempo.IsStrum = true;
-                tempo.Data = $"5,4,3{(int)StrumType.Down}-" +
-                $"5,4,3{(int)StrumType.Up}-" +
-                $"5,4,3{(int)StrumType.Down}-" +
-                $"1,2,3{(int)StrumType.Down}-" +
-                $"1,2,3{(int)StrumType.Up}-" +
-                $"1,2,3{(int)StrumType.Down}-" +
-                $"5,4,3{(int)StrumType.Down}-" +
-                $"5,4,3{(int)StrumType.Up}-" +
-                $"5,4,3{(int)StrumType.Down}-" +
-                $"1,2,3{(int)StrumType.Down}-" +
-                $"1,2,3{(int)StrumType.Up}-" +
-                $"1,2,3{(int)StrumType.Down}";
+                tempo.Data = $"5,4,3,{(int)StrumType.Down}-" +
+                $"5,4,3,{(int)StrumType.Up}-" +
+                $"5,4,3,{(int)StrumType.Down}-" +
+                $"1,2,3,{(int)StrumType.Down}-" +
+                $"1,2,3,{(int)StrumType.Up}-" +
+                $"1,2,3,{(int)StrumType.Down}-" +
+                $"5,4,3,{(int)StrumType.Down}-" +
+                $"5,4,3,{(int)StrumType.Up}-" +
+                $"5,4,3,{(int)StrumType.Down}-" +
+                $"1,2,3,{(int)StrumType.Down}-" +
+                $"1,2,3,{(int)StrumType.Up}-" +
+                $"1,2,3,{(int)StrumType.Down}";
 
                 list10.Add(tempo);
             }
@@ -311,8 +307,9 @@ namespace LorvaRel.Models
             {
                 get
                 {
-                    // Counts '-' separated parts, including an empty part left by a trailing '-'.
-                    return Data.Split('-').Length;
+                    // Counts '-' separated parts, including an empty part left by a trailing '-'. A
+                    // '-' after ',' is the sign of a strum code, not a separator.
+                    return Regex.Split(Data, "(?<!,)-").Length;
                 }
             }
 
@@ -325,7 +322,7 @@ namespace LorvaRel.Models
                 get
                 {
                     var steps = new List<List<int>>();
-                    var lines = Data.Split('-');
+                    var lines = Regex.Split(Data, "(?<!,)-");
                     foreach (var line in lines)
                     {
                         // int.Parse throws on an empty part, so a trailing '-' or ",," in Data

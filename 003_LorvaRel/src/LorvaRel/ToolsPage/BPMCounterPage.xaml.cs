@@ -49,6 +49,9 @@ namespace LorvaRel.ToolsPage
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // The handlers are added on the first appearance only, so a page shown again still
+            // toggles and counts once per tap.
+            if (tapStart.GestureRecognizers.Count > 0) return;
 
             tapStart.GestureRecognizers.Add(new TapGestureRecognizer
             {
@@ -70,6 +73,8 @@ namespace LorvaRel.ToolsPage
                         lblState.Text = PlayState.Stop.GetEnumDesc();
                         lblState.ClassId = PlayState.Stop.ToString();
 
+                        // A countdown still running ends without starting the count.
+                        countdown.Complate -= Countdown_Complate;
                         ripple.Stop();
                         this.Reset();
                     }
@@ -108,6 +113,9 @@ namespace LorvaRel.ToolsPage
         /// </summary>
         public void Counter()
         {
+            // A tap that lands after a stop (Tapped comes about 400 ms after the tap) is not
+            // counted.
+            if (totalCount == 0) return;
             var currentTime = DateTime.Now;
 
             lastBPM = currentBPM;

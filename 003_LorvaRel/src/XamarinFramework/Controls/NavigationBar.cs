@@ -85,9 +85,9 @@ namespace XamarinFramework.Controls
         var bar = b as NavigatioinBar;
         if (bar.CenterType == ItemType.Template)
         {
-            // When the slot is already in Template mode, content created from the new template is
-            // added to the slot's existing children.
-            bar.centerLayout.Children.Add((n as DataTemplate).CreateContent() as View);
+            // When the slot is already in Template mode, it is rebuilt, so the new template's
+            // content (none for null) replaces the old.
+            bar.buildCenterContainer();
         }
     });
 
@@ -146,7 +146,7 @@ namespace XamarinFramework.Controls
         var bar = b as NavigatioinBar;
         if (bar.LeftType == ItemType.Template)
         {
-            bar.leftLayout.Children.Add((n as DataTemplate).CreateContent() as View);
+            bar.buildLeftContainer();
         }
     });
 
@@ -195,7 +195,7 @@ propertyChanged: (b, o, n) =>
         var bar = b as NavigatioinBar;
         if (bar.RightType == ItemType.Template)
         {
-            bar.rightLayout.Children.Add((n as DataTemplate).CreateContent() as View);
+            bar.buildRightContainer();
         }
     });
 

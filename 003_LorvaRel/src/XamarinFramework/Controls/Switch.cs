@@ -41,6 +41,8 @@ namespace XamarinFramework.Controls
             // Two comma-separated labels give segment 0 for off and segment 1 for on, matching the
             // index rule in IsToggled.
             Items = "关,开";
+            // A tap on a segment sets the stored value too, so a two-way binding sees it.
+            SelectionChanged += (s, e) => SetValue(IsToggledProperty, SelectedIndex == 1);
         }
 
         /// <summary>

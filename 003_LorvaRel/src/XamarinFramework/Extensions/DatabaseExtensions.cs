@@ -31,15 +31,16 @@ namespace XamarinFramework.Extensions
         {
             // The predicate only decides between insert and update. The update itself matches the
             // row by the entity's primary key, so the predicate and the key must pick out the same
-            // row.
+            // row. The write is waited for, so a failure reaches the caller and a later read sees
+            // the row.
             var model = connection.Table<T>().Where(predicate).FirstOrDefaultAsync().Result;
             if (model == null)
             {
-                connection.InsertAsync(entity);
+                connection.InsertAsync(entity).Wait();
             }
             else
             {
-                connection.UpdateAsync(entity);
+                connection.UpdateAsync(entity).Wait();
             }
         }
 

@@ -111,6 +111,7 @@ namespace LorvaRel.Library.Controls
         private SKCanvasView BuildLedBeat(LedState state, bool active, int margin, int index)
         {
             var finish = false;
+            var finishSize = SKSizeI.Empty;
             // 渲染器
             var view = new SKCanvasView()
             {
@@ -162,9 +163,9 @@ namespace LorvaRel.Library.Controls
             // 渲染画布
             view.PaintSurface += (s, e) =>
             {
-                // Draws once only; a tap clears the flag before invalidating so the new state gets
-                // repainted.
-                if (finish)
+                // Draws once for each surface size, since a resized surface starts blank; a tap
+                // clears the flag before invalidating so the new state gets repainted.
+                if (finish && e.Info.Size == finishSize)
                     return;
                 // The light is three stacked segments filled from the bottom, one per accent level
                 // above Disable.
@@ -197,6 +198,7 @@ namespace LorvaRel.Library.Controls
                         break;
                 }
                 finish = true;
+                finishSize = e.Info.Size;
             };
 
             SetColumn(view, index);

@@ -85,7 +85,11 @@ namespace LorvaRel.ToolsPage.ChordPage
             // A fresh array starts every string at 0, which PlaySound reads as muted; only strings
             // played or left open get a value below.
             chordMidiValue = new int[6];
-            var currentChord = currentChordSource.GetFret[setting.SelectChordType];
+            // The shape list is sorted by fret, so the picked position is mapped back to the
+            // stored shape.
+            var frets = currentChordSource.GetFret;
+            var shape = frets.IndexOf(frets.OrderBy(s => s[0]).ElementAt(setting.SelectChordType));
+            var currentChord = frets[shape];
             // Frets are stored from 1 up, so the first fret of the shape minus one gives the
             // zero-based scroll index; an open shape at fret 0 is clamped to 0.
             int scrollIndex = currentChord[0] - 1;
@@ -99,7 +103,7 @@ namespace LorvaRel.ToolsPage.ChordPage
                 rootScroll.ScrollToAsync(0, fretPostions[scrollIndex], true);
             }
             fretBoardNote.Children.Clear();
-            var allNotes = currentChordSource.GetData[setting.SelectChordType];
+            var allNotes = currentChordSource.GetData[shape];
             // Buttons are built off the UI thread, but they are only added to the layout inside
             // BeginInvokeOnMainThread below.
             Task.Run(() =>
@@ -180,14 +184,14 @@ namespace LorvaRel.ToolsPage.ChordPage
                         fretBoardNote.Children.Add(store.Button);
                     }
                     HiddenLoading();
+                    // A running loop is restarted on the main thread, since Stop and Start change
+                    // the play button, so it picks up the new chordMidiValue.
+                    if (playing)
+                    {
+                        Stop();
+                        Start();
+                    }
                 });
-                // A running loop is restarted so it picks up the new chordMidiValue; this runs
-                // after the layout update is queued, not after it completes.
-                if (playing)
-                {
-                    Stop();
-                    Start();
-                }
             });
         }
         private void Note_Clicked(object sender, EventArgs e)
@@ -213,8 +217,8 @@ namespace LorvaRel.ToolsPage.ChordPage
             {
                 btnChord.Text = keySource[setting.SelectKey].Name + currentChordSource.Name;
             }
-            // The fret list is sorted for display only, while SelectChordType indexes GetFret and
-            // GetData in stored order.
+            // The fret list is sorted for display; SetChord maps SelectChordType back to the
+            // stored order of GetFret and GetData.
             chordType.ItemsSource = currentChordSource.GetFret.OrderBy(s => s[0]).Select(s => new { Text = $"第{s[0]}品" ,Id =Guid.NewGuid().ToString()}).ToList();
             chordType.SelectedItem = chordType.GetSelectedItem(setting.SelectChordType);
             SetChord();

@@ -40,9 +40,8 @@ namespace LorvaRel.ToolsPage.ChordPage {
             NavigatioinBar.RightClick += (s, e) => {
                 Navigation.PopModalAsync();
                 // The result is taken after the pop has started, from the lists' selection at that
-                // moment. A second tap on close would call SetResult again, which throws once the
-                // task is complete.
-                tcs.SetResult((
+                // moment. A second tap on close leaves the first result in place.
+                tcs.TrySetResult((
                               keyIndex: listKey.GetSelectedIndex(),
                               chordIndex: listChord.GetSelectedIndex()
                 ));

@@ -55,7 +55,7 @@ namespace LorvaRel.ToolsPage.ChordPage
 
                 // The parameter and this.model are the same object, so the caller receives its own
                 // instance, updated in place.
-                tcs.SetResult(model);
+                tcs.TrySetResult(model);
             };
 
             HiddenLoading();

@@ -192,8 +192,9 @@ namespace LorvaRel.ToolsPage.ScalePage
         }
         void SetTuning()
         {
-            // SelectTuning is used directly as an index into the full tuning list.
-            var selectTuning = this.tuningMapperSource[setting.SelectTuning];
+            // SelectTuning is a position in the tunings of the selected guitar, as the picker lists
+            // them.
+            var selectTuning = this.tuningMapperSource.Where(s => s.Type == setting.SelectGuitar).ToList()[setting.SelectTuning];
             this.lblTuningName.Text = selectTuning.Name;
         }
 
@@ -207,7 +208,7 @@ namespace LorvaRel.ToolsPage.ScalePage
             // main-thread callback below, once every string has been processed.
             System.Threading.Tasks.Task.Run(() =>
             {
-                var tuning = this.tuningMapperSource[setting.SelectTuning].Data;
+                var tuning = this.tuningMapperSource.Where(s => s.Type == setting.SelectGuitar).ToList()[setting.SelectTuning].Data;
                 var includeKey = new List<int>();
                 // The root is located in the MIDI list by matching the key's sharp name. Each
                 // scale slot i is then read i entries past it. For example, with the root at index

@@ -28,17 +28,17 @@ namespace LorvaRel.ToolsPage.ScalePage
             listData.SelectionChanged += async (s, e) =>
             {
                 ((VisualElement)listData).IsEnabled = false;
-                // SetResult throws if the task already completed, so a second selection change
-                // before the pop finishes would fail; disabling the list first keeps taps out.
-                tcs.SetResult(listData.GetSelectedIndex());
+                // Disabling the list first keeps taps out; a close tap before the pop finishes
+                // leaves this result in place and pops nothing more.
+                if (!tcs.TrySetResult(listData.GetSelectedIndex())) return;
                 await Navigation.PopModalAsync();
                 ((VisualElement)listData).IsEnabled = true;
             };
             NavigatioinBar.RightClick += async (s, e) =>
             {
                 // Close returns the current selection, so without a tap the caller gets the
-                // starting index back.
-                tcs.SetResult(listData.GetSelectedIndex());
+                // starting index back. Once a result is given, a further tap does nothing.
+                if (!tcs.TrySetResult(listData.GetSelectedIndex())) return;
                 await Navigation.PopModalAsync();
             };
             HiddenLoading();
