@@ -60,11 +60,14 @@ namespace XamarinFramework.Droid.Services
             ICursor c = manager.InvokeQuery(query);
             if (c != null)
             {
-                if (c.MoveToNext() && UpdateInfo.AppUpdateUrl.Equals(c.GetString(c.GetColumnIndex(DownloadManager.ColumnUri))))
+                while (c.MoveToNext())
                 {
-                    System.Console.WriteLine("相同的下载任务已经存在");
-                    c.Close();
-                    return;
+                    if (UpdateInfo.AppUpdateUrl.Equals(c.GetString(c.GetColumnIndex(DownloadManager.ColumnUri))))
+                    {
+                        System.Console.WriteLine("相同的下载任务已经存在");
+                        c.Close();
+                        return;
+                    }
                 }
                 c.Close();
             }
@@ -94,13 +97,20 @@ namespace XamarinFramework.Droid.Services
         {
             Query downloadQuery = new DownloadManager.Query().SetFilterById(FileInfo.DownloadId);
             ICursor cursor = manager.InvokeQuery(downloadQuery);
-            if (!cursor.MoveToFirst())
+            if (!cursor.MoveToFirst() || cursor.GetInt(cursor.GetColumnIndexOrThrow(DownloadManager.ColumnStatus)) == (int)DownloadStatus.Failed)
+            {
+                // A download that was removed or failed ends the polling and the dialog.
+                cursor.Close();
+                MainThread.BeginInvokeOnMainThread(() => { timer.Dispose(); progress.Dismiss(); });
                 return;
+            }
             int progressColumn = cursor.GetColumnIndexOrThrow(DownloadManager.ColumnBytesSoFar);
             int totalBytesColumn = cursor.GetColumnIndexOrThrow(DownloadManager.ColumnTotalSize);
             long total = cursor.GetLong(totalBytesColumn);
             long so_far = cursor.GetLong(progressColumn);
-            var step = (int)((so_far * 100) / total);
+            cursor.Close();
+            // The total is not known (-1) until the download has started.
+            var step = total > 0 ? (int)((so_far * 100) / total) : 0;
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 if (step == 100)
@@ -141,6 +151,7 @@ namespace XamarinFramework.Droid.Services
                 ISharedPreferences sPreferences = context.GetSharedPreferences(FileInfo.FileName, FileCreationMode.Private);
                 if (FileInfo.DownloadId == downId)
                 {
+                    context.UnregisterReceiver(this);
                     try
                     {
                         var service = Context.DownloadService;

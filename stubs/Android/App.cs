@@ -134,7 +134,7 @@ namespace Android.App
     /// read in Enqueue, so the total size is known from the first query on.</summary>
     public class DownloadManager
     {
-        public const string ColumnUri = "uri", ColumnBytesSoFar = "bytes_so_far", ColumnTotalSize = "total_size";
+        public const string ColumnUri = "uri", ColumnBytesSoFar = "bytes_so_far", ColumnTotalSize = "total_size", ColumnStatus = "status";
         public const string ActionDownloadComplete = "android.intent.action.DOWNLOAD_COMPLETE", ExtraDownloadId = "extra_download_id";
         internal static readonly DownloadManager Instance = new DownloadManager();
 
@@ -186,7 +186,7 @@ namespace Android.App
         {
             lock (downloads)
                 return new Cursor(downloads.Where(d => (query.Status == 0 || (query.Status & d.Status) != 0) && (query.Ids == null || query.Ids.Contains(d.Id)))
-                    .Select(d => new Dictionary<string, object> { [ColumnUri] = d.Uri, [ColumnBytesSoFar] = d.SoFar, [ColumnTotalSize] = d.Total }).ToList());
+                    .Select(d => new Dictionary<string, object> { [ColumnUri] = d.Uri, [ColumnBytesSoFar] = d.SoFar, [ColumnTotalSize] = d.Total, [ColumnStatus] = (int)d.Status }).ToList());
         }
 
         public Net.Uri GetUriForDownloadedFile(long id)
@@ -225,7 +225,7 @@ namespace Android.App
         class Cursor : ICursor
         {
             readonly List<Dictionary<string, object>> rows;
-            readonly List<string> columns = new List<string> { ColumnUri, ColumnBytesSoFar, ColumnTotalSize };
+            readonly List<string> columns = new List<string> { ColumnUri, ColumnBytesSoFar, ColumnTotalSize, ColumnStatus };
             int position = -1;
             public Cursor(List<Dictionary<string, object>> rows) => this.rows = rows;
             public bool MoveToNext() => ++position < rows.Count;
@@ -234,6 +234,7 @@ namespace Android.App
             public int GetColumnIndexOrThrow(string columnName) => GetColumnIndex(columnName) is int i && i >= 0 ? i : throw new ArgumentException(columnName);
             public string GetString(int columnIndex) => rows[position][columns[columnIndex]].ToString();
             public long GetLong(int columnIndex) => Convert.ToInt64(rows[position][columns[columnIndex]]);
+            public int GetInt(int columnIndex) => Convert.ToInt32(rows[position][columns[columnIndex]]);
             public void Close() { }
         }
     }
@@ -249,6 +250,7 @@ namespace Android.Database
         int GetColumnIndexOrThrow(string columnName);
         string GetString(int columnIndex);
         long GetLong(int columnIndex);
+        int GetInt(int columnIndex);
         void Close();
     }
 }

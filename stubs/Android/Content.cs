@@ -35,6 +35,11 @@ namespace Android.Content
             return null;
         }
 
+        public virtual void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            lock (receivers) receivers.RemoveAll(r => r.receiver == receiver);
+        }
+
         public virtual void SendBroadcast(Intent intent)
         {
             List<BroadcastReceiver> matching;

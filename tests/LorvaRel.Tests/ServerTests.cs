@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Framework.Extensions;
 using Xunit;
 
 namespace LorvaRel.Tests
@@ -93,6 +94,22 @@ namespace LorvaRel.Tests
             Assert.Equal(65536, new FileInfo(apk).Length);
             Assert.Contains(phone.Says(), r => r.StartsWith("dialog closed: [吉他公园1.1.0] 下载中..."));
             Assert.Contains($"intent: android.intent.action.VIEW file://{apk} application/vnd.android.package-archive NewTask", phone.Says());
+        }
+
+        [Fact]
+        public void AFailedDownloadClosesItsProgressDialog()
+        {
+            string url = null;
+            using var server = new LocalServer((method, path, body) => path == "/api/checkupdate"
+                ? (200, new { AppUpdateNo = "1.1.0", AppUpdateInfo = "新", AppUpdateUrl = url + "missing.apk", IsForceUpdate = false, IsNewVersion = true }.ToJson())
+                : (404, "missing"));
+            url = server.Url;
+            using var phone = new Phone.Phone(server.Url + "api/", null, Phones.NewFolder());
+            phone.Command("tap 立即更新");
+            phone.Command("tap 允许");
+            phone.Command("wait 2500");
+            Assert.Contains(phone.Says(), r => r.StartsWith("dialog closed: [吉他公园1.1.0] 下载中..."));
+            phone.NoCrash();
         }
 
         [Fact]
