@@ -38,9 +38,9 @@ namespace LorvaRel.Library
 
                 var beatData2 = new byte[beatData.Length];
 
-                Stream givenSourceStream1 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "1.wav");
-                Stream givenSourceStream2 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "2.wav");
-                Stream givenSourceStream3 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "3.wav");
+                using Stream givenSourceStream1 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "1.wav");
+                using Stream givenSourceStream2 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "2.wav");
+                using Stream givenSourceStream3 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "3.wav");
 
                 //每一拍的数据量
                 int step = WAVFile.Fix2(beatData.Length / beat);

@@ -37,12 +37,14 @@ namespace XamarinFramework.Controls
         }
 
         /// <summary>
-        /// Clears the elapsed time; the label keeps the last text until the next tick.
+        /// Clears the elapsed time, after any tick under way has ended; the label keeps the last
+        /// text until the next tick.
         /// </summary>
         public void Stop()
         {
             if (timer != null) {
-                timer.Dispose();
+                using (var done = new System.Threading.ManualResetEvent(false))
+                    if (timer.Dispose(done)) done.WaitOne();
                 totalTime = TimeSpan.Zero;
             }
         }

@@ -22,9 +22,8 @@ namespace XamarinFramework.Extensions
             {
                 return "";
             }
-            //打开embedded resource
-            var stream = assembly.GetManifestResourceStream(source);
-
+            //打开embedded resource; a missing resource throws before the target is created
+            using (var stream = assembly.GetManifestResourceStream(source) ?? throw new FileNotFoundException(source))
             //复制到指定object
             using (var fileStream = File.Create(target))
             {

@@ -299,6 +299,7 @@ namespace LorvaRel.ToolsPage.ChordPage
             byte[] b4 = new byte[b1.Length];
             byte[] b5 = new byte[b1.Length];
             byte[] b6 = new byte[b1.Length];
+            soundSources.ForEach(s => s?.Dispose());
             soundSources.Clear();
             // A muted string gets a null source so its slot still keeps the six-entry index order
             // used by the pattern.

@@ -98,8 +98,10 @@ namespace LorvaRel.ToolsPage.MetronomePage
             }
             // One-shot timer (period Timeout.Infinite) that restarts playback 1000 ms after the
             // last slider move. Each new move disposes the pending timer first, so dragging the
-            // slider restarts the sound only once, after it settles.
-            timer = new System.Threading.Timer((sender) =>
+            // slider restarts the sound only once, after it settles. The callback disposes its own
+            // timer, not a newer one set by a later move.
+            System.Threading.Timer restart = null;
+            timer = restart = new System.Threading.Timer((sender) =>
             {
                 // The timer callback runs off the UI thread, and Play touches controls, so it is
                 // marshalled to the main thread.
@@ -107,7 +109,7 @@ namespace LorvaRel.ToolsPage.MetronomePage
                 {
                     this.Play();
                 });
-                timer.Dispose();
+                restart.Dispose();
             }, null, 1000, Timeout.Infinite);
         }
 
