@@ -58,6 +58,20 @@ namespace LorvaRel.Tests
         }
 
         [Fact]
+        public void WithNoServerTheListsOpenEmptyAfterTheRequestError()
+        {
+            using var phone = Phones.Start();
+            phone.Command("tap 知识库");
+            Assert.Equal(typeof(Knowledge.IndexPage), phone.TopPage.GetType());
+            phone.Command("pull pullToRefresh");
+            phone.Command("back");
+            phone.Command("tap 吉他谱");
+            Assert.Equal(typeof(GuitarTab.IndexPage), phone.TopPage.GetType());
+            Assert.Contains(phone.Says(), r => r.StartsWith("toast: 请求错误:"));
+            phone.NoCrash();
+        }
+
+        [Fact]
         public void TabListSearchesPagesAndOpensATab()
         {
             var (server, phone) = Phones.Home();

@@ -90,7 +90,8 @@ namespace LorvaRel.GuitarTab
 				}
 			}, "");
 
-			if (response.Code == 0)
+			// A request that failed (null) has been told by the request error handler already.
+			if (response?.Code == 0)
 			{
 				if (response.Data.Count > 0)
 				{
@@ -107,7 +108,7 @@ namespace LorvaRel.GuitarTab
 					this.dialogs.Toast("没数据了", ToastLength.Short, ToastPosition.Top);
 				}
 			}
-			else
+			else if (response != null)
 			{
 				this.dialogs.Toast(response.Message, ToastLength.Short, ToastPosition.Top);
 			}

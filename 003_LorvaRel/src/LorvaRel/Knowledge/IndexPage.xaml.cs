@@ -48,15 +48,16 @@ namespace LorvaRel.Knowledge
             // until the server answers.
             this.categoryRequest = HttpClientExtensions.PostJson<ModelBase<KnowledgeCategory.Request>, APIResultModel<List<KnowledgeCategory.Result>>>
                                         ("KnowledgeCategory", new ModelBase<KnowledgeCategory.Request>());
-            // Code 0 is taken as success; otherwise no tabs are filled and no list is loaded.
-            if (this.categoryRequest.Code == 0)
+            // Code 0 is taken as success; otherwise no tabs are filled and no list is loaded. A
+            // request that failed (null) has been told by the request error handler already.
+            if (this.categoryRequest?.Code == 0)
             {
                 this.listCategory.ItemsSource = this.categoryRequest.Data.Select(s => s.Title).ToList();
                 // Setting the index raises SelectionChanged, which loads the first page of the
                 // first category.
                 this.listCategory.SelectedIndex = 0;
             }
-            else
+            else if (this.categoryRequest != null)
             {
                 this.dialogs.Toast(categoryRequest.Message, ToastLength.Short, ToastPosition.Top, "");
             }
@@ -96,7 +97,7 @@ namespace LorvaRel.Knowledge
             // SelectedIndex picks the entry in categoryRequest.Data, so it relies on the tab
             // titles being built from that same list in the same order. With no categories
             // loaded there is nothing to fetch.
-            Guid? category_id = categoryRequest.Data?[this.listCategory.SelectedIndex]?.Id;
+            Guid? category_id = categoryRequest?.Data?[this.listCategory.SelectedIndex]?.Id;
             if (category_id != null)
             {
                 var request = new ModelBase<KnowledgeList.Request>()
@@ -109,7 +110,7 @@ namespace LorvaRel.Knowledge
                 };
                 var result = HttpClientExtensions.PostJson<ModelBase<KnowledgeList.Request>, APIResultModel<List<KnowledgeList.Result>>>
                                         ("KnowledgeList", request);
-                if (result.Code == 0)
+                if (result?.Code == 0)
                 {
                     if (result.Data.Count > 0)
                     {
@@ -126,7 +127,7 @@ namespace LorvaRel.Knowledge
                         this.dialogs.Toast("没数据了", ToastLength.Short, ToastPosition.Top, "");
                     }
                 }
-                else
+                else if (result != null)
                 {
                     this.dialogs.Toast(result.Message, ToastLength.Short, ToastPosition.Top, "");
                 }
