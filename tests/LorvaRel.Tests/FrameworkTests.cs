@@ -10,7 +10,7 @@ using Evderix.Shared;
 using Evderix.Shared.HttpModels;
 using Framework;
 using Framework.Extensions;
-using Framework.Extensions.Secutiry;
+using Framework.Extensions.Security;
 using Xunit;
 
 namespace LorvaRel.Tests

@@ -1,4 +1,4 @@
-using Framework.Extensions.Secutiry;
+using Framework.Extensions.Security;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

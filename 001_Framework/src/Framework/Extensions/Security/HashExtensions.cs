@@ -1,7 +1,7 @@
 using System.Security.Cryptography;
 using System.Text;
 
-namespace Framework.Extensions.Secutiry {
+namespace Framework.Extensions.Security {
     public static class HashExtensions {
         /// <summary>
         /// MD5计算

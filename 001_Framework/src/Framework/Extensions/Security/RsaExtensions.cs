@@ -3,7 +3,7 @@ using System.Text;
 using System.IO;
 using System.Security.Cryptography;
 
-namespace Framework.Extensions.Secutiry {
+namespace Framework.Extensions.Security {
     public class RsaExtensions {
         private readonly string _privateKey;
         private readonly string _publicKey;

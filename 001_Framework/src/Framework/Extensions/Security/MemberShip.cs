@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 /// 密码生成
 /// 密码加密盐生成
 /// </summary>
-namespace Framework.Extensions.Secutiry {
+namespace Framework.Extensions.Security {
     public static class MemberShip {
         /// <summary>
         /// 获取密码加密盐（16字节）
