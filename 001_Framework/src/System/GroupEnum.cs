@@ -17,7 +17,7 @@ namespace System
             // AllowMultiple is true, so a single enum field can carry several group and display
             // name pairs.
             this.Group = group;
-            this.DispayName = displayName;
+            this.DisplayName = displayName;
         }
 
         /// <summary>
@@ -28,6 +28,6 @@ namespace System
         /// <summary>
         /// 显示名称
         /// </summary>
-        public String DispayName { get; set; }
+        public String DisplayName { get; set; }
     }
 }

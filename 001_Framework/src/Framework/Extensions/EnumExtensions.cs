@@ -56,7 +56,7 @@ namespace Framework.Extensions
             GroupEnum enumModel = e.GetField(value).GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName);
             if (enumModel != null)
             {
-                return enumModel.DispayName;
+                return enumModel.DisplayName;
             }
 
             return string.Empty;
@@ -93,7 +93,7 @@ namespace Framework.Extensions
                 GroupEnum enumModel = attr.GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName);
                 if (enumModel != null)
                 {
-                    return enumModel.DispayName;
+                    return enumModel.DisplayName;
                 }
             }
             return string.Empty;
@@ -126,7 +126,7 @@ namespace Framework.Extensions
             {
 
                 TextValue vs = new TextValue();
-                vs.Text = (s.GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName))?.DispayName;
+                vs.Text = (s.GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName))?.DisplayName;
                 vs.Value = ((int)Enum.Parse(e, s.Name)).ToString();
                 return vs;
             }).Where(s => !string.IsNullOrEmpty(s.Text)).ToList();
@@ -172,7 +172,7 @@ namespace Framework.Extensions
             return e.GetFields().Skip(1).Where(s => s.Name != "value__").Select(s =>
             {
                 TextValue vs = new TextValue();
-                vs.Text =(s.GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName))?.DispayName;
+                vs.Text =(s.GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName))?.DisplayName;
                 vs.Value = s.Name;
                 return vs;
             }).ToList();
@@ -215,7 +215,7 @@ namespace Framework.Extensions
                 GroupEnum enumModel = e.GetType().GetField(e.ToString()).GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName);
                 if (enumModel != null)
                 {
-                    return enumModel.DispayName;
+                    return enumModel.DisplayName;
                 }
 
                 return string.Empty;
