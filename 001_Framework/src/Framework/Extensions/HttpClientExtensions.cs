@@ -81,15 +81,13 @@ namespace Framework.Extensions
                 // A new HttpClient is created for each call so that per-call headers stay
                 // isolated.
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    // entity.ToJson() runs before anything is sent. A serialization error lands in
-                    // the catch below and is reported only to the static ExceptionAction, not to
-                    // the exceptionAction argument.
-                    var httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0,
-                        httpExceptionAction, exceptionAction, header);//开始进行POST请求
-                }
+                BuildHeader(client, header);
+                // entity.ToJson() runs before anything is sent. A serialization error lands in
+                // the catch below and is reported only to the static ExceptionAction, not to
+                // the exceptionAction argument.
+                var httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0,
+                    httpExceptionAction, exceptionAction, header);//开始进行POST请求
             }
             catch (Exception ex)
             {
@@ -119,13 +117,11 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    // A null entity makes StringContent throw, and that ends up here in the catch.
-                    var httpContent = new StringContent(entity, Encoding.UTF8, contentType);
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)),
-                        0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                // A null entity makes StringContent throw, and that ends up here in the catch.
+                var httpContent = new StringContent(entity, Encoding.UTF8, contentType);
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)),
+                    0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -151,14 +147,12 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    // A null dictionary throws here. Keys and values are form-url-encoded in
-                    // enumeration order.
-                    var httpContent = new FormUrlEncodedContent(entity);
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)),
-                        0, httpExceptionAction, exceptionAction, header);//开始进行POST请求
-                }
+                BuildHeader(client, header);
+                // A null dictionary throws here. Keys and values are form-url-encoded in
+                // enumeration order.
+                var httpContent = new FormUrlEncodedContent(entity);
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)),
+                    0, httpExceptionAction, exceptionAction, header);//开始进行POST请求
             }
             catch (Exception ex)
             {
@@ -184,15 +178,13 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
+                BuildHeader(client, header);
 
-                    // The stream is sent from its current position. A retry re-sends this same
-                    // content object.
-                    var httpContent = new StreamContent(entity);
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)),
-                        0, httpExceptionAction, exceptionAction, header);//开始进行POST请求
-                }
+                // The stream is sent from its current position. A retry re-sends this same
+                // content object.
+                var httpContent = new StreamContent(entity);
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)),
+                    0, httpExceptionAction, exceptionAction, header);//开始进行POST请求
             }
             catch (Exception ex)
             {
@@ -219,15 +211,13 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
+                BuildHeader(client, header);
 
-                    // The array is wrapped as-is, not copied, so changing it before the send
-                    // completes changes what is sent.
-                    var httpContent = new ByteArrayContent(entity);
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)),
-                        0, httpExceptionAction, exceptionAction, header);//开始进行POST请求
-                }
+                // The array is wrapped as-is, not copied, so changing it before the send
+                // completes changes what is sent.
+                var httpContent = new ByteArrayContent(entity);
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)),
+                    0, httpExceptionAction, exceptionAction, header);//开始进行POST请求
             }
             catch (Exception ex)
             {
@@ -245,7 +235,7 @@ namespace Framework.Extensions
         /// <param name="action">回调函数</param>
         /// <param name="client">HttpClient对象</param>
         /// <param name="resultType">返回值类型</param>
-        /// <param name="errorCouont">错误次数</param>
+        /// <param name="errorCount">错误次数</param>
         /// <param name="httpExceptionAction">http请求错误时的委托,如果传入null,则调用默认配置文件中设置的,否则优先使用传入的</param>
         /// <param name="exceptionAction">报错异常时触发的委托 如果传入null则调用配置文件中的,否则优先调用传入的</param>
         /// <param name="header">http头属性</param>
@@ -255,13 +245,13 @@ namespace Framework.Extensions
             HttpContent httpContent,
             Action<TResult> action,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
         {
             // Callers do not wait on this async void method. Exceptions inside it never reach the
-            // public wrapper's catch; they are reported only through HandelExceptionAync.
+            // public wrapper's catch; they are reported only through HandelExceptionAsync.
             try
             {
                 //发送请求完成
@@ -271,25 +261,25 @@ namespace Framework.Extensions
                     //成功,那么执行action回调,完成请求
                     // The reply has arrived, so a failure in conversion or in action is reported, not
                     // sent again.
-                    errorCouont = AutoRepeatCount;
-                    await HandelSuccessSync(resultType, response, action);
+                    errorCount = AutoRepeatCount;
+                    await HandelSuccessAsync(resultType, response, action);
                 }
                 else
                 {
                     // A non-success status goes to the error handler or to a retry. The success
                     // callback is not invoked for it.
-                    HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
+                    HandelEnsureSuccessAsync(response, errorCount, httpExceptionAction, () =>
                     {
                         // Retries pass on the call's own handlers and header.
-                        PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                        PostAsyncJob(client, url, httpContent, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
             catch (Exception ex)
             {
-                HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
+                HandelExceptionAsync(errorCount, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                    PostAsyncJob(client, url, httpContent, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -510,43 +500,41 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
+                BuildHeader(client, header);
+
+                //post数据采用form-data格式组织
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(contentType));
+                var content = new MultipartFormDataContent();
+                // Each form value becomes its own UTF-8 part named by its key. A null
+                // dictionary throws before anything is sent.
+                foreach (var key in entity.Keys)
                 {
-                    BuildHeader(client, header);
-
-                    //post数据采用form-data格式组织
-                    client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(contentType));
-                    var content = new MultipartFormDataContent();
-                    // Each form value becomes its own UTF-8 part named by its key. A null
-                    // dictionary throws before anything is sent.
-                    foreach (var key in entity.Keys)
+                    var dataContent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]));
+                    // Each field is a form-data part named by its key.
+                    dataContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                     {
-                        var dataContent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]));
-                        // Each field is a form-data part named by its key.
-                        dataContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
-                        {
-                            Name = key
-                        };
-                        content.Add(dataContent);
-                    }
-                    // Files are read completely into memory before sending. A missing path throws
-                    // before anything is sent, and the error goes to the static ExceptionAction.
-                    foreach (var file in files)
-                    {
-                        var fileContent = new ByteArrayContent(File.ReadAllBytes(file));
-                        // File parts are form-data parts named "file", with their file name.
-                        fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
-                        {
-                            Name = "file",
-                            FileName = Path.GetFileName(file)
-                        };
-                        content.Add(fileContent);
-                    }
-
-                    // The whole multipart content is built once and reused unchanged by every
-                    // retry.
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), content, action, GetResultType(typeof(TResult)), 0,
-                        httpExceptionAction, exceptionAction, header);//开始进行POST请求
+                        Name = key
+                    };
+                    content.Add(dataContent);
                 }
+                // Files are read completely into memory before sending. A missing path throws
+                // before anything is sent, and the error goes to the static ExceptionAction.
+                foreach (var file in files)
+                {
+                    var fileContent = new ByteArrayContent(File.ReadAllBytes(file));
+                    // File parts are form-data parts named "file", with their file name.
+                    fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+                    {
+                        Name = "file",
+                        FileName = Path.GetFileName(file)
+                    };
+                    content.Add(fileContent);
+                }
+
+                // The whole multipart content is built once and reused unchanged by every
+                // retry.
+                PostAsyncJob(client, BuildUrl(url, baseUrl), content, action, GetResultType(typeof(TResult)), 0,
+                    httpExceptionAction, exceptionAction, header);//开始进行POST请求
 
             }
             catch (Exception ex)
@@ -627,11 +615,9 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    GetAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0,
-                        httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                GetAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0,
+                    httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -655,13 +641,11 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    // The query string is appended after the base url is joined, so param must be
-                    // applied to the full address.
-                    GetAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)), 0,
-                        httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                // The query string is appended after the base url is joined, so param must be
+                // applied to the full address.
+                GetAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)), 0,
+                    httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -677,12 +661,12 @@ namespace Framework.Extensions
         /// <param name="action">回调函数</param>
         /// <param name="client">HttpClient对象</param>
         /// <param name="resultType">返回值类型</param>
-        /// <param name="errorCouont">错误次数</param>
+        /// <param name="errorCount">错误次数</param>
         /// <param name="httpExceptionAction">http请求错误时的委托,如果传入null,则调用默认配置文件中设置的,否则优先使用传入的</param>
         /// <param name="exceptionAction">报错异常时触发的委托 如果传入null则调用配置文件中的,否则优先调用传入的</param>
         /// <param name="header">http头属性</param>
         private static async void GetAsyncJob<TResult>(HttpClient client, string url, Action<TResult> action,
-            ResultType resultType, int errorCouont = 0, Action<HttpStatusCode, string> httpExceptionAction = null,
+            ResultType resultType, int errorCount = 0, Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null, Dictionary<string, string> header = null)
         {
             try
@@ -694,22 +678,22 @@ namespace Framework.Extensions
                     //成功,那么执行action回调,完成请求
                     // The reply has arrived, so a failure in conversion or in action is reported, not
                     // sent again.
-                    errorCouont = AutoRepeatCount;
-                    await HandelSuccessSync(resultType, response, action);
+                    errorCount = AutoRepeatCount;
+                    await HandelSuccessAsync(resultType, response, action);
                 }
                 else
                 {
-                    HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
+                    HandelEnsureSuccessAsync(response, errorCount, httpExceptionAction, () =>
                     {
-                        GetAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                        GetAsyncJob(client, url, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
             catch (Exception ex)
             {
-                HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
+                HandelExceptionAsync(errorCount, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    GetAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                    GetAsyncJob(client, url, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -781,7 +765,7 @@ namespace Framework.Extensions
         /// <param name="httpExceptionAction">http出错处理委托,例如500,401错误,如果传入null则调用配置文件中设置过的委托,否则优先使用传入的</param>
         /// <param name="exceptionAction">报错处理委托,所有http错误.http返回类型 解析错误统一处理,如果传入null则调用配置文件中设置过的委托,否则优先使用传入的</param>
         /// <param name="header">http头属性</param>
-        private static TResult GetJob<TResult>(HttpClient client, string url, ResultType resultType, int errorCouont = 0,
+        private static TResult GetJob<TResult>(HttpClient client, string url, ResultType resultType, int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
         {
@@ -821,11 +805,9 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    DeleteAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)),
-                        0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                DeleteAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)),
+                    0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -849,12 +831,10 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
+                BuildHeader(client, header);
 
-                    DeleteAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)),
-                        0, httpExceptionAction, exceptionAction, header);
-                }
+                DeleteAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)),
+                    0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -872,7 +852,7 @@ namespace Framework.Extensions
             string url,
             Action<TResult> action,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
@@ -886,24 +866,24 @@ namespace Framework.Extensions
                     //成功,那么执行action回调,完成请求
                     // The reply has arrived, so a failure in conversion or in action is reported, not
                     // sent again.
-                    errorCouont = AutoRepeatCount;
-                    await HandelSuccessSync(resultType, response, action);
+                    errorCount = AutoRepeatCount;
+                    await HandelSuccessAsync(resultType, response, action);
                 }
                 else
                 {
-                    HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
+                    HandelEnsureSuccessAsync(response, errorCount, httpExceptionAction, () =>
                     {
                         // This re-sends the delete request. The server must tolerate the same
                         // delete arriving more than once.
-                        DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                        DeleteAsyncJob(client, url, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
             catch (Exception ex)
             {
-                HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
+                HandelExceptionAsync(errorCount, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                    DeleteAsyncJob(client, url, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -975,7 +955,7 @@ namespace Framework.Extensions
         /// <param name="httpExceptionAction">http出错处理委托,例如500,401错误,如果传入null则调用配置文件中设置过的委托,否则优先使用传入的</param>
         /// <param name="exceptionAction">报错处理委托,所有http错误.http返回类型 解析错误统一处理,如果传入null则调用配置文件中设置过的委托,否则优先使用传入的</param>
         /// <param name="header">http头属性</param>
-        private static TResult DeleteJob<TResult>(HttpClient client, string url, ResultType resultType, int errorCouont = 0,
+        private static TResult DeleteJob<TResult>(HttpClient client, string url, ResultType resultType, int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
         {
@@ -1019,14 +999,12 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    var httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
-                    // For PUT, param defaults to null and is still handed to the BuildUrl
-                    // extension, which decides what a null list produces.
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0,
-                        httpExceptionAction, exceptionAction, header);//开始进行PUT请求
-                }
+                BuildHeader(client, header);
+                var httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
+                // For PUT, param defaults to null and is still handed to the BuildUrl
+                // extension, which decides what a null list produces.
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0,
+                    httpExceptionAction, exceptionAction, header);//开始进行PUT请求
             }
             catch (Exception ex)
             {
@@ -1052,12 +1030,10 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    var httpContent = new StringContent(entity, Encoding.UTF8, contentType);
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0,
-                        httpExceptionAction, exceptionAction, header);//开始进行PUT请求
-                }
+                BuildHeader(client, header);
+                var httpContent = new StringContent(entity, Encoding.UTF8, contentType);
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0,
+                    httpExceptionAction, exceptionAction, header);//开始进行PUT请求
             }
             catch (Exception ex)
             {
@@ -1085,12 +1061,10 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
-                    var httpContent = new FormUrlEncodedContent(entity);
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0,
-                        httpExceptionAction, exceptionAction, header);//开始进行PUT请求
-                }
+                BuildHeader(client, header);
+                var httpContent = new FormUrlEncodedContent(entity);
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0,
+                    httpExceptionAction, exceptionAction, header);//开始进行PUT请求
             }
             catch (Exception ex)
             {
@@ -1116,12 +1090,10 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
+                BuildHeader(client, header);
 
-                    var httpContent = new StreamContent(entity);
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);//开始进行PUT请求
-                }
+                var httpContent = new StreamContent(entity);
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);//开始进行PUT请求
             }
             catch (Exception ex)
             {
@@ -1147,12 +1119,10 @@ namespace Framework.Extensions
             try
             {
                 var client = new HttpClient();
-                {
-                    BuildHeader(client, header);
+                BuildHeader(client, header);
 
-                    var httpContent = new ByteArrayContent(entity);
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);//开始进行PUT请求
-                }
+                var httpContent = new ByteArrayContent(entity);
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);//开始进行PUT请求
             }
             catch (Exception ex)
             {
@@ -1170,7 +1140,7 @@ namespace Framework.Extensions
         /// <param name="action">回调函数</param>
         /// <param name="client">HttpClient对象</param>
         /// <param name="resultType">返回值类型</param>
-        /// <param name="errorCouont">错误次数</param>
+        /// <param name="errorCount">错误次数</param>
         /// <param name="httpExceptionAction">http请求错误时的委托,如果传入null,则调用默认配置文件中设置的,否则优先使用传入的</param>
         /// <param name="exceptionAction">报错异常时触发的委托 如果传入null则调用配置文件中的,否则优先调用传入的</param>
         /// <param name="header">http头属性</param>
@@ -1180,7 +1150,7 @@ namespace Framework.Extensions
             HttpContent httpContent,
             Action<TResult> action,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
@@ -1196,24 +1166,24 @@ namespace Framework.Extensions
                     //成功,那么执行action回调,完成请求
                     // The reply has arrived, so a failure in conversion or in action is reported, not
                     // sent again.
-                    errorCouont = AutoRepeatCount;
-                    await HandelSuccessSync(resultType, response, action);
+                    errorCount = AutoRepeatCount;
+                    await HandelSuccessAsync(resultType, response, action);
                 }
                 else
                 {
-                    HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
+                    HandelEnsureSuccessAsync(response, errorCount, httpExceptionAction, () =>
                     {
                         // A retried PUT re-sends the same HttpContent instance, which has already
                         // been read once.
-                        PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                        PutAsyncJob(client, url, httpContent, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
             catch (Exception ex)
             {
-                HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
+                HandelExceptionAsync(errorCount, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                    PutAsyncJob(client, url, httpContent, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -1517,7 +1487,7 @@ namespace Framework.Extensions
         /// <param name="response"></param>
         /// <param name="action"></param>
         /// <returns></returns>
-        private static async Task HandelSuccessSync<TResult>(ResultType resultType, HttpResponseMessage response, System.Action<TResult> action)
+        private static async Task HandelSuccessAsync<TResult>(ResultType resultType, HttpResponseMessage response, System.Action<TResult> action)
         {
             // Each case reads the body only when a callback exists. With a null action the
             // response content is never read.
@@ -1539,7 +1509,7 @@ namespace Framework.Extensions
                         var content = await response.Content.ReadAsStringAsync();
                         // Convert.ChangeType from a string works for string and IConvertible
                         // targets. Example: "true" to bool. Text that cannot be parsed throws, and
-                        // that goes to HandelExceptionAync and its retry count.
+                        // that goes to HandelExceptionAsync and its retry count.
                         action((TResult)Convert.ChangeType(content, typeof(TResult)));
                     }
                     break;
@@ -1567,11 +1537,11 @@ namespace Framework.Extensions
         /// 异步传入同步回调方法,进行http请求失败处理
         /// </summary>
         /// <param name="response"></param>
-        /// <param name="errorCouont"></param>
+        /// <param name="errorCount"></param>
         /// <param name="httpExceptionAction"></param>
-        /// <param name="faildAction"></param>
-        private static void HandelEnsureSuccessAync(HttpResponseMessage response, int errorCouont,
-            Action<HttpStatusCode, string> httpExceptionAction = null, Action faildAction = null)
+        /// <param name="failedAction"></param>
+        private static void HandelEnsureSuccessAsync(HttpResponseMessage response, int errorCount,
+            Action<HttpStatusCode, string> httpExceptionAction = null, Action failedAction = null)
         {
             // 401 and 502 are never retried, whatever AutoRepeatCount is. They go straight to the
             // error handler. Every other failing status takes the retry path below.
@@ -1593,19 +1563,19 @@ namespace Framework.Extensions
                 // Retry while the count is below AutoRepeatCount. Example: AutoRepeatCount = 2
                 // sends the request with counts 0, 1 and 2, so up to three requests in all. The
                 // handler runs only after the third one fails.
-                if (AutoRepeatCount > errorCouont)
+                if (AutoRepeatCount > errorCount)
                 {
                     // This only changes the local copy. The next attempt's count comes from the
-                    // errorCouont + 1 in the caller's retry lambda.
-                    errorCouont++;
+                    // errorCount + 1 in the caller's retry lambda.
+                    errorCount++;
                     // This blocks the current thread for the whole interval. With the default 1000
                     // and AutoRepeatCount = 2, a request that keeps failing waits about 2 seconds
                     // in total before the handler runs. An interval of 0 or less retries at once.
                     if (AutoRepeatCountInterval > 0) System.Threading.Thread.Sleep(AutoRepeatCountInterval);
-                    // faildAction re-runs the same job with the same client, url and content. The
+                    // failedAction re-runs the same job with the same client, url and content. The
                     // job chooses whether to retry; this method only spaces out and counts the
                     // attempts.
-                    faildAction?.Invoke();
+                    failedAction?.Invoke();
                 }
                 else
                 {
@@ -1625,22 +1595,22 @@ namespace Framework.Extensions
         /// <summary>
         /// 异步传入同步回调方法,进行错误处理
         /// </summary>
-        /// <param name="errorCouont"></param>
+        /// <param name="errorCount"></param>
         /// <param name="ex"></param>
         /// <param name="httpExceptionAction"></param>
         /// <param name="exceptionAction"></param>
-        /// <param name="faildAction"></param>
-        private static void HandelExceptionAync(int errorCouont, Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null,
-            Action<Exception> exceptionAction = null, Action faildAction = null)
+        /// <param name="failedAction"></param>
+        private static void HandelExceptionAsync(int errorCount, Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null,
+            Action<Exception> exceptionAction = null, Action failedAction = null)
         {
-            // Exceptions (network errors, parse errors inside HandelSuccessSync, exceptions thrown
+            // Exceptions (network errors, parse errors inside HandelSuccessAsync, exceptions thrown
             // by the callback) follow the same retry count as failing statuses. The jobs set the
             // count to AutoRepeatCount once a reply has arrived, so only a failed send is retried.
-            if (AutoRepeatCount > errorCouont)
+            if (AutoRepeatCount > errorCount)
             {
-                errorCouont++;
+                errorCount++;
                 if (AutoRepeatCountInterval > 0) System.Threading.Thread.Sleep(AutoRepeatCountInterval);
-                faildAction?.Invoke();
+                failedAction?.Invoke();
             }
             else
             {
@@ -1665,7 +1635,7 @@ namespace Framework.Extensions
         /// <returns></returns>
         private static TResult HandelSuccess<TResult>(ResultType resultType, HttpResponseMessage response)
         {
-            // This mirrors HandelSuccessSync but blocks on .Result. Parse or conversion errors
+            // This mirrors HandelSuccessAsync but blocks on .Result. Parse or conversion errors
             // propagate to the Job method's catch.
             switch (resultType)
             {
@@ -1732,10 +1702,10 @@ namespace Framework.Extensions
         /// <param name="ex"></param>
         /// <param name="httpExceptionAction"></param>
         /// <param name="exceptionAction"></param>
-        /// <param name="faildAction"></param>
+        /// <param name="failedAction"></param>
         /// <returns></returns>
         private static TResult HandelException<TResult>(Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null,
-            Action<Exception> exceptionAction = null, Action faildAction = null)
+            Action<Exception> exceptionAction = null, Action failedAction = null)
         {
             // The call's own exceptionAction wins over the static ExceptionAction from Init.
             if (exceptionAction != null)

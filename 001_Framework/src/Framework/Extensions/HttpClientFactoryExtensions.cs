@@ -15,11 +15,11 @@ namespace Framework.Extensions
     public static class HttpClientFactoryExtensions
     {
         /// <summary>
-        /// Only the exception handlers take part here; httpExceptionAction and faildAction are not
+        /// Only the exception handlers take part here; httpExceptionAction and failedAction are not
         /// used. The per-call handler wins over the global one, and the result is always
         /// default(TResult).
         /// </summary>
-        private static TResult HandelException<TResult>(Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null, Action faildAction = null)
+        private static TResult HandelException<TResult>(Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null, Action failedAction = null)
         {
             //按照优先级顺序执行
             if (exceptionAction != null)
@@ -100,13 +100,11 @@ namespace Framework.Extensions
                 // A new client comes from the factory on every call, so headers added below affect
                 // only this request.
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    StringContent httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
-                    // The call returns without waiting. The result arrives through the action, and
-                    // failures arrive through the handlers.
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                StringContent httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
+                // The call returns without waiting. The result arrives through the action, and
+                // failures arrive through the handlers.
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -142,11 +140,9 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    StringContent httpContent = new StringContent(entity, Encoding.UTF8, contentType);
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                StringContent httpContent = new StringContent(entity, Encoding.UTF8, contentType);
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -180,11 +176,9 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    FormUrlEncodedContent httpContent = new FormUrlEncodedContent(entity);
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                FormUrlEncodedContent httpContent = new FormUrlEncodedContent(entity);
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -218,11 +212,9 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    StreamContent httpContent = new StreamContent(entity);
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                StreamContent httpContent = new StreamContent(entity);
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -256,11 +248,9 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    ByteArrayContent httpContent = new ByteArrayContent(entity);
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                ByteArrayContent httpContent = new ByteArrayContent(entity);
+                PostAsyncJob(client, BuildUrl(url, baseUrl), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -278,7 +268,7 @@ namespace Framework.Extensions
         /// <param name="httpContent"></param>
         /// <param name="resultType"></param>
         /// <param name="action"></param>
-        /// <param name="errorCouont"></param>
+        /// <param name="errorCount"></param>
         /// <param name="header"></param>
         /// <param name="httpExceptionAction"></param>
         /// <param name="exceptionAction"></param>
@@ -288,7 +278,7 @@ namespace Framework.Extensions
             HttpContent httpContent,
             Action<TResult> action,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
@@ -302,16 +292,16 @@ namespace Framework.Extensions
                 {
                     // The reply has arrived, so a failure in conversion or in action is reported, not
                     // sent again.
-                    errorCouont = AutoRepeatCount;
-                    await HandelSuccessSync(resultType, response, action);
+                    errorCount = AutoRepeatCount;
+                    await HandelSuccessAsync(resultType, response, action);
                 }
                 else
                 {
                     // The retry lambda is built here because the handler does not know which HTTP
                     // method to repeat.
-                    HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
+                    HandelEnsureSuccessAsync(response, errorCount, httpExceptionAction, () =>
                     {
-                        PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                        PostAsyncJob(client, url, httpContent, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
@@ -319,9 +309,9 @@ namespace Framework.Extensions
             {
                 // Exceptions from conversion or from the caller's action also arrive here; they
                 // are reported without a retry, since the count was set to AutoRepeatCount.
-                HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
+                HandelExceptionAsync(errorCount, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    PostAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                    PostAsyncJob(client, url, httpContent, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -597,56 +587,54 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
+                BuildHeader(client, header);
+                // This is added after BuildHeader, so it sits beside any Accept values from
+                // the header dictionaries rather than replacing them. The default is
+                // "text/json".
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(contentType));
+
+                MultipartFormDataContent content = new MultipartFormDataContent();
+
+                //文本参数加入请求
+                foreach (var key in entity.Keys)
                 {
-                    BuildHeader(client, header);
-                    // This is added after BuildHeader, so it sits beside any Accept values from
-                    // the header dictionaries rather than replacing them. The default is
-                    // "text/json".
-                    client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(contentType));
-
-                    MultipartFormDataContent content = new MultipartFormDataContent();
-
-                    //文本参数加入请求
-                    foreach (var key in entity.Keys)
+                    // Each text field becomes its own part, named by its key and encoded as
+                    // UTF-8.
+                    ByteArrayContent dataConent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]))
                     {
-                        // Each text field becomes its own part, named by its key and encoded as
-                        // UTF-8.
-                        ByteArrayContent dataConent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]))
+                        Headers =
                         {
-                            Headers =
+                            ContentDisposition=new ContentDispositionHeaderValue("form-data")
                             {
-                                ContentDisposition=new ContentDispositionHeaderValue("form-data")
-                                {
-                                    Name=key
-                                }
+                                Name=key
                             }
-                        };
-                        content.Add(dataConent);
-                    }
-
-                    //文件参数加入请求
-                    foreach (var file in files)
-                    {
-                        // The whole file is read into memory. A missing or locked file throws and
-                        // aborts the request before anything is sent.
-                        ByteArrayContent fileContent = new ByteArrayContent(System.IO.File.ReadAllBytes(file))
-                        {
-                            Headers =
-                            {
-                                ContentDisposition=new ContentDispositionHeaderValue("form-data")
-                                {
-                                    Name="file",
-                                    FileName=Path.GetFileName(file)
-                                }
-                            }
-                        };
-                        content.Add(fileContent);
-                    }
-
-                    // This goes through the same async job, so the retry rules above apply to file
-                    // posts.
-                    PostAsyncJob(client, BuildUrl(url, baseUrl), content, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
+                        }
+                    };
+                    content.Add(dataConent);
                 }
+
+                //文件参数加入请求
+                foreach (var file in files)
+                {
+                    // The whole file is read into memory. A missing or locked file throws and
+                    // aborts the request before anything is sent.
+                    ByteArrayContent fileContent = new ByteArrayContent(System.IO.File.ReadAllBytes(file))
+                    {
+                        Headers =
+                        {
+                            ContentDisposition=new ContentDispositionHeaderValue("form-data")
+                            {
+                                Name="file",
+                                FileName=Path.GetFileName(file)
+                            }
+                        }
+                    };
+                    content.Add(fileContent);
+                }
+
+                // This goes through the same async job, so the retry rules above apply to file
+                // posts.
+                PostAsyncJob(client, BuildUrl(url, baseUrl), content, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -760,10 +748,8 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    GetAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                GetAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -797,12 +783,10 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    // The chained BuildUrl(param) is an extension not defined in this class. It
-                    // runs on the URL already combined with the base.
-                    GetAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                // The chained BuildUrl(param) is an extension not defined in this class. It
+                // runs on the URL already combined with the base.
+                GetAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -819,7 +803,7 @@ namespace Framework.Extensions
         /// <param name="url"></param>
         /// <param name="action"></param>
         /// <param name="resultType"></param>
-        /// <param name="errorCouont"></param>
+        /// <param name="errorCount"></param>
         /// <param name="header"></param>
         /// <param name="httpExceptionAction"></param>
         /// <param name="exceptionAction"></param>
@@ -828,7 +812,7 @@ namespace Framework.Extensions
             string url,
             Action<TResult> action,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
@@ -841,22 +825,22 @@ namespace Framework.Extensions
                 {
                     // The reply has arrived, so a failure in conversion or in action is reported, not
                     // sent again.
-                    errorCouont = AutoRepeatCount;
-                    await HandelSuccessSync(resultType, response, action);
+                    errorCount = AutoRepeatCount;
+                    await HandelSuccessAsync(resultType, response, action);
                 }
                 else
                 {
-                    HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
+                    HandelEnsureSuccessAsync(response, errorCount, httpExceptionAction, () =>
                     {
-                        GetAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                        GetAsyncJob(client, url, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
             catch (Exception ex)
             {
-                HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
+                HandelExceptionAsync(errorCount, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    GetAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                    GetAsyncJob(client, url, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -942,7 +926,7 @@ namespace Framework.Extensions
         /// <param name="client"></param>
         /// <param name="url"></param>
         /// <param name="resultType"></param>
-        /// <param name="errorCouont"></param>
+        /// <param name="errorCount"></param>
         /// <param name="header"></param>
         /// <param name="httpExceptionAction"></param>
         /// <param name="exceptionAction"></param>
@@ -950,7 +934,7 @@ namespace Framework.Extensions
             HttpClient client,
             string url,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
@@ -1000,10 +984,8 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    DeleteAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                DeleteAsyncJob(client, BuildUrl(url, baseUrl), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -1037,10 +1019,8 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    DeleteAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                DeleteAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -1057,7 +1037,7 @@ namespace Framework.Extensions
         /// <param name="url"></param>
         /// <param name="action"></param>
         /// <param name="resultType"></param>
-        /// <param name="errorCouont"></param>
+        /// <param name="errorCount"></param>
         /// <param name="header"></param>
         /// <param name="httpExceptionAction"></param>
         /// <param name="exceptionAction"></param>
@@ -1066,7 +1046,7 @@ namespace Framework.Extensions
             string url,
             Action<TResult> action,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
@@ -1079,22 +1059,22 @@ namespace Framework.Extensions
                 {
                     // The reply has arrived, so a failure in conversion or in action is reported, not
                     // sent again.
-                    errorCouont = AutoRepeatCount;
-                    await HandelSuccessSync(resultType, response, action);
+                    errorCount = AutoRepeatCount;
+                    await HandelSuccessAsync(resultType, response, action);
                 }
                 else
                 {
-                    HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
+                    HandelEnsureSuccessAsync(response, errorCount, httpExceptionAction, () =>
                     {
-                        DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                        DeleteAsyncJob(client, url, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
             catch (Exception ex)
             {
-                HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
+                HandelExceptionAsync(errorCount, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    DeleteAsyncJob(client, url, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                    DeleteAsyncJob(client, url, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -1180,7 +1160,7 @@ namespace Framework.Extensions
         /// <param name="client"></param>
         /// <param name="url"></param>
         /// <param name="resultType"></param>
-        /// <param name="errorCouont"></param>
+        /// <param name="errorCount"></param>
         /// <param name="header"></param>
         /// <param name="httpExceptionAction"></param>
         /// <param name="exceptionAction"></param>
@@ -1188,7 +1168,7 @@ namespace Framework.Extensions
             HttpClient client,
             string url,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
@@ -1243,13 +1223,11 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    StringContent httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
-                    // Put variants take param as optional, and it is passed on as given, even when
-                    // null.
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                StringContent httpContent = new StringContent(entity.ToJson(), Encoding.UTF8, "application/json");
+                // Put variants take param as optional, and it is passed on as given, even when
+                // null.
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -1287,11 +1265,9 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    StringContent httpContent = new StringContent(entity, Encoding.UTF8, contentType);
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                StringContent httpContent = new StringContent(entity, Encoding.UTF8, contentType);
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -1327,11 +1303,9 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    FormUrlEncodedContent httpContent = new FormUrlEncodedContent(entity);
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                FormUrlEncodedContent httpContent = new FormUrlEncodedContent(entity);
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -1367,11 +1341,9 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    StreamContent httpContent = new StreamContent(entity);
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                StreamContent httpContent = new StreamContent(entity);
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -1407,11 +1379,9 @@ namespace Framework.Extensions
             try
             {
                 var client = factory.CreateClient();
-                {
-                    BuildHeader(client, header);
-                    ByteArrayContent httpContent = new ByteArrayContent(entity);
-                    PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
-                }
+                BuildHeader(client, header);
+                ByteArrayContent httpContent = new ByteArrayContent(entity);
+                PutAsyncJob(client, BuildUrl(url, baseUrl).BuildUrl(param), httpContent, action, GetResultType(typeof(TResult)), 0, httpExceptionAction, exceptionAction, header);
             }
             catch (Exception ex)
             {
@@ -1429,7 +1399,7 @@ namespace Framework.Extensions
         /// <param name="httpContent"></param>
         /// <param name="action"></param>
         /// <param name="resultType"></param>
-        /// <param name="errorCouont"></param>
+        /// <param name="errorCount"></param>
         /// <param name="header"></param>
         /// <param name="httpExceptionAction"></param>
         /// <param name="exceptionAction"></param>
@@ -1439,7 +1409,7 @@ namespace Framework.Extensions
             HttpContent httpContent,
             Action<TResult> action,
             ResultType resultType,
-            int errorCouont = 0,
+            int errorCount = 0,
             Action<HttpStatusCode, string> httpExceptionAction = null,
             Action<Exception> exceptionAction = null,
             Dictionary<string, string> header = null)
@@ -1453,22 +1423,22 @@ namespace Framework.Extensions
                 {
                     // The reply has arrived, so a failure in conversion or in action is reported, not
                     // sent again.
-                    errorCouont = AutoRepeatCount;
-                    await HandelSuccessSync(resultType, response, action);
+                    errorCount = AutoRepeatCount;
+                    await HandelSuccessAsync(resultType, response, action);
                 }
                 else
                 {
-                    HandelEnsureSuccessAync(response, errorCouont, httpExceptionAction, () =>
+                    HandelEnsureSuccessAsync(response, errorCount, httpExceptionAction, () =>
                     {
-                        PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                        PutAsyncJob(client, url, httpContent, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                     });
                 }
             }
             catch (Exception ex)
             {
-                HandelExceptionAync(errorCouont, ex, httpExceptionAction, exceptionAction, () =>
+                HandelExceptionAsync(errorCount, ex, httpExceptionAction, exceptionAction, () =>
                 {
-                    PutAsyncJob(client, url, httpContent, action, resultType, errorCouont + 1, httpExceptionAction, exceptionAction, header);
+                    PutAsyncJob(client, url, httpContent, action, resultType, errorCount + 1, httpExceptionAction, exceptionAction, header);
                 });
             }
         }
@@ -1794,7 +1764,7 @@ namespace Framework.Extensions
         /// <typeparam name="TResult"></typeparam>
         /// <param name="response"></param>
         /// <returns></returns>
-        private static async Task HandelSuccessSync<TResult>(ResultType resultType, HttpResponseMessage response, Action<TResult> action)
+        private static async Task HandelSuccessAsync<TResult>(ResultType resultType, HttpResponseMessage response, Action<TResult> action)
         {
             // There is no default case, so a result type outside the enum leaves the action
             // uncalled. A null action is skipped, but the body is still read.
@@ -1816,7 +1786,7 @@ namespace Framework.Extensions
         /// 封装-处理请求错误返回
         /// </summary>
         /// <param name="response"></param>
-        private static void HandelEnsureSuccessAync(HttpResponseMessage response, int errorCouont, Action<HttpStatusCode, string> httpExceptionAction = null, Action faildAction = null)
+        private static void HandelEnsureSuccessAsync(HttpResponseMessage response, int errorCount, Action<HttpStatusCode, string> httpExceptionAction = null, Action failedAction = null)
         {
             //授权异常或服务网关异常
             if (response.StatusCode == HttpStatusCode.Unauthorized || response.StatusCode == HttpStatusCode.BadGateway)
@@ -1837,11 +1807,11 @@ namespace Framework.Extensions
                 // = 3, calls arriving with counts 0, 1 and 2 retry, and the one with count 3
                 // reports. That is at most four requests in total. With the default of 0, nothing
                 // is retried.
-                if (AutoRepeatCount > errorCouont)
+                if (AutoRepeatCount > errorCount)
                 {
                     // This increment only changes the local parameter copy. The next attempt's
-                    // count comes from the errorCouont + 1 written in the caller's retry lambda.
-                    errorCouont++;
+                    // count comes from the errorCount + 1 written in the caller's retry lambda.
+                    errorCount++;
 
                     //重试间隔
                     if (AutoRepeatCountInterval > 0)
@@ -1850,7 +1820,7 @@ namespace Framework.Extensions
                     // The retry lambdas pass only the first five arguments. Later attempts
                     // therefore run with null per-call handlers, and a final failure after retries
                     // is reported only to the global handlers.
-                    faildAction?.Invoke();
+                    failedAction?.Invoke();
                 }
                 else //异常
                 {
@@ -1871,21 +1841,21 @@ namespace Framework.Extensions
         /// 封装-处理请求异常返回
         /// </summary>
         /// <param name="ex"></param>
-        private static void HandelExceptionAync(int errorCouont, Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null, Action faildAction = null)
+        private static void HandelExceptionAsync(int errorCount, Exception ex, Action<HttpStatusCode, string> httpExceptionAction = null, Action<Exception> exceptionAction = null, Action failedAction = null)
         {
             // This follows the same count rule as for HTTP status failures. An exception from
             // handling the success result (a failed conversion, or one thrown by the caller's
             // action) comes with the count at AutoRepeatCount, so it is reported, not retried.
-            if (AutoRepeatCount > errorCouont)
+            if (AutoRepeatCount > errorCount)
             {
-                errorCouont++;
+                errorCount++;
 
                 //重试间隔
                 if (AutoRepeatCountInterval > 0)
                     System.Threading.Thread.Sleep(AutoRepeatCountInterval);
 
                 // The retry sends the same url and HttpContent instance again.
-                faildAction?.Invoke();
+                failedAction?.Invoke();
             }
             else
             {
