@@ -27,20 +27,20 @@ namespace LorvaRel.Tests
         readonly Dictionary<string, List<string>> lists = new();
         Dictionary<string, string> H(string key) => hashes.TryGetValue(key, out var h) ? h : hashes[key] = new();
         List<string> L(string key) => lists.TryGetValue(key, out var l) ? l : lists[key] = new();
-        public string BuildKey(string key, string filed = "") => "mem:" + key + filed;
+        public string BuildKey(string key, string field = "") => "mem:" + key + field;
         public object GetInstance() => this;
         public bool Exists(string key) => Values.ContainsKey(key) || hashes.ContainsKey(key) || lists.ContainsKey(key);
         public bool Delete(string key) => Values.Remove(key) | hashes.Remove(key) | lists.Remove(key);
         public bool Delete(string[] key) => key.Select(Delete).ToList().Any(x => x);
         public string Get(string key) => Values.TryGetValue(key, out var v) ? v : null;
         public bool Set(string key, string model, TimeSpan? expire = null) { Values[key] = model; return true; }
-        public bool HashExists(string key, string filed) => H(key).ContainsKey(filed);
+        public bool HashExists(string key, string field) => H(key).ContainsKey(field);
         public Dictionary<string, string> HashGet(string key) => H(key);
-        public string[] HashGet(string key, string[] filed) => filed.Select(f => HashGet(key, f)).ToArray();
-        public string HashGet(string key, string filed) => H(key).TryGetValue(filed, out var v) ? v : null;
-        public void HashSet(string key, string filed, string model) => H(key)[filed] = model;
-        public bool HashRemove(string key, string filed) => H(key).Remove(filed);
-        public bool HashRemove(string key, string[] filed) => filed.Select(f => HashRemove(key, f)).ToList().Any(x => x);
+        public string[] HashGet(string key, string[] field) => field.Select(f => HashGet(key, f)).ToArray();
+        public string HashGet(string key, string field) => H(key).TryGetValue(field, out var v) ? v : null;
+        public void HashSet(string key, string field, string model) => H(key)[field] = model;
+        public bool HashRemove(string key, string field) => H(key).Remove(field);
+        public bool HashRemove(string key, string[] field) => field.Select(f => HashRemove(key, f)).ToList().Any(x => x);
         public long HashLength(string key) => H(key).Count;
         public long Increment(string key, int count = 1) { var n = long.Parse(Get(key) ?? "0") + count; Values[key] = n.ToString(); return n; }
         public Task<long> IncrementAsync(string key, int count = 1) => Task.FromResult(Increment(key, count));

@@ -149,11 +149,11 @@ namespace Framework
         /// 判断某个数据是否已经被缓存
         /// </summary>
         /// <param name="key"></param>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <returns></returns>
-        public static bool HashExists(string key, string filed)
+        public static bool HashExists(string key, string field)
         {
-            return cache.HashExists(key, filed);
+            return cache.HashExists(key, field);
         }
 
         /// <summary>
@@ -183,33 +183,23 @@ namespace Framework
         /// 获取模型
         /// </summary>
         /// <param name="key"></param>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <returns></returns>
-        public static string[] HashGet(string key, string[] filed)
+        public static string[] HashGet(string key, string[] field)
         {
-            return cache.HashGet(key, filed);
+            return cache.HashGet(key, field);
         }
 
         /// <summary>
         /// 获取模型
         /// </summary>
         /// <param name="key"></param>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <returns></returns>
-        public static List<T> HashGet<T>(string key, string[] filed)
+        public static List<T> HashGet<T>(string key, string[] field)
         {
-            // The results come back in the same order as filed.
-            return cache.HashGet(key, filed).Select(s => s.FromJson<T>()).ToList();
-        }
-
-        /// <summary>
-        /// 获取模型
-        /// </summary>
-        /// <param name="key"></param>
-        /// <returns></returns>
-        public static string HashGet(string key, string filed)
-        {
-            return cache.HashGet(key, filed);
+            // The results come back in the same order as field.
+            return cache.HashGet(key, field).Select(s => s.FromJson<T>()).ToList();
         }
 
         /// <summary>
@@ -217,9 +207,19 @@ namespace Framework
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public static T HashGet<T>(string key, string filed)
+        public static string HashGet(string key, string field)
         {
-            return cache.HashGet(key, filed).FromJson<T>();
+            return cache.HashGet(key, field);
+        }
+
+        /// <summary>
+        /// 获取模型
+        /// </summary>
+        /// <param name="key"></param>
+        /// <returns></returns>
+        public static T HashGet<T>(string key, string field)
+        {
+            return cache.HashGet(key, field).FromJson<T>();
         }
 
         /// <summary>
@@ -227,9 +227,9 @@ namespace Framework
         /// </summary>
         /// <param name="key"></param>
         /// <param name="model"></param>
-        public static void HashSet(string key, string filed, string model)
+        public static void HashSet(string key, string field, string model)
         {
-            cache.HashSet(key, filed, model);
+            cache.HashSet(key, field, model);
         }
 
         /// <summary>
@@ -247,9 +247,9 @@ namespace Framework
         /// </summary>
         /// <param name="key"></param>
         /// <param name="model"></param>
-        public static void HashSet<T>(string key, string filed, T model)
+        public static void HashSet<T>(string key, string field, T model)
         {
-            cache.HashSet(key, filed, model.ToJson());
+            cache.HashSet(key, field, model.ToJson());
         }
 
         /// <summary>
@@ -266,22 +266,22 @@ namespace Framework
         /// 删除模型
         /// </summary>
         /// <param name="key"></param>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <returns></returns>
-        public static bool HashRemove(string key, string filed)
+        public static bool HashRemove(string key, string field)
         {
-            return cache.HashRemove(key, filed);
+            return cache.HashRemove(key, field);
         }
 
         /// <summary>
         /// 删除模型
         /// </summary>
         /// <param name="key"></param>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <returns></returns>
-        public static bool HashRemove(string key, string[] filed)
+        public static bool HashRemove(string key, string[] field)
         {
-            return cache.HashRemove(key, filed);
+            return cache.HashRemove(key, field);
         }
 
         /// <summary>
@@ -422,10 +422,10 @@ namespace Framework
         /// <summary>
         /// 生成KEY
         /// </summary>
-        /// <param name="obj"></param>
+        /// <param name="type"></param>
         /// <param name="subKey"></param>
         /// <returns></returns>
-        public static string BuildKey(this Type obj, string subKey = "")
+        public static string BuildKey(this Type type, string subKey = "")
         {
             StringBuilder result = new StringBuilder();
             // The key mapped to the type's name, including Description-based keys loaded by
@@ -434,11 +434,11 @@ namespace Framework
             string mainKey;
             lock (KeyMapper)
             {
-                mainKey = KeyMapper.FirstOrDefault(s => s.Key == obj.Name).Value;
+                mainKey = KeyMapper.FirstOrDefault(s => s.Key == type.Name).Value;
                 if (mainKey == null)
                 {
-                    mainKey = cache.BuildKey(obj.Name);
-                    KeyMapper.Add(obj.Name, mainKey);
+                    mainKey = cache.BuildKey(type.Name);
+                    KeyMapper.Add(type.Name, mainKey);
                 }
             }
             result.Append(mainKey);
@@ -454,7 +454,7 @@ namespace Framework
         public static void GetKeys()
         {
             // The scan runs only while the map is empty, so a second call does nothing until
-            // ClearKeys or RestKeys.
+            // ClearKeys or ResetKeys.
             if (KeyMapper == null || !KeyMapper.Any())
             {
                 List<Assembly> assemblies = new List<Assembly>();
@@ -474,13 +474,13 @@ namespace Framework
                     catch (Exception) { }
                 }
 
-                foreach (Assembly directory in assemblies)
+                foreach (Assembly assembly in assemblies)
                 {
                     try
                     {
                         // IsAssignableFrom includes ICacheModel itself and any abstract types that
                         // implement it.
-                        var models = from s in directory.GetTypes()
+                        var models = from s in assembly.GetTypes()
                                      where typeof(ICacheModel).IsAssignableFrom(s)
                                      select new { Keys = Attribute.GetCustomAttributes(s, typeof(DescriptionAttribute)).Cast<DescriptionAttribute>().ToList(), Type = s };
 
@@ -520,7 +520,7 @@ namespace Framework
         /// <summary>
         /// 获取密钥配置
         /// </summary>
-        public static void RestKeys()
+        public static void ResetKeys()
         {
             // Clearing first makes GetKeys scan again, since it only scans when the map is empty.
             KeyMapper.Clear();
@@ -578,13 +578,13 @@ namespace Framework
         /// <summary>
         /// 判断key是否存在
         /// </summary>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <param name="subkey"></param>
         /// <returns></returns>
-        public static bool AutoHashExists<T>(string filed, string subkey = "")
+        public static bool AutoHashExists<T>(string field, string subkey = "")
         {
             var mainKey = BuildKey(typeof(T), subkey);
-            return HashExists(mainKey, filed);
+            return HashExists(mainKey, field);
         }
 
         /// <summary>
@@ -601,37 +601,37 @@ namespace Framework
         /// <summary>
         /// 获取模型
         /// </summary>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <param name="subkey"></param>
         /// <returns></returns>
-        public static List<T> AutoHashGet<T>(string[] filed, string subkey = "")
+        public static List<T> AutoHashGet<T>(string[] field, string subkey = "")
         {
             var mainKey = BuildKey(typeof(T), subkey);
-            return HashGet<T>(mainKey, filed);
+            return HashGet<T>(mainKey, field);
         }
 
         /// <summary>
         /// 获取模型
         /// </summary>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <param name="subkey"></param>
         /// <returns></returns>
-        public static T AutoHashGet<T>(string filed, string subkey = "")
+        public static T AutoHashGet<T>(string field, string subkey = "")
         {
             var mainKey = BuildKey(typeof(T), subkey);
-            return HashGet<T>(mainKey, filed);
+            return HashGet<T>(mainKey, field);
         }
 
         /// <summary>
         /// 设置HASH
         /// </summary>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <param name="model"></param>
         /// <param name="subkey"></param>
-        public static void AutoHashSet<T>(string filed, T model, string subkey = "")
+        public static void AutoHashSet<T>(string field, T model, string subkey = "")
         {
             var mainKey = BuildKey(typeof(T), subkey);
-            HashSet(mainKey, filed, model);
+            HashSet(mainKey, field, model);
         }
 
         /// <summary>
@@ -648,23 +648,23 @@ namespace Framework
         /// <summary>
         /// 移除HASH
         /// </summary>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <param name="subkey"></param>
-        public static bool AutoHashRemove<T>(string filed, string subkey = "")
+        public static bool AutoHashRemove<T>(string field, string subkey = "")
         {
             var mainKey = BuildKey(typeof(T), subkey);
-            return HashRemove(mainKey, filed);
+            return HashRemove(mainKey, field);
         }
 
         /// <summary>
         /// 移除HASH
         /// </summary>
-        /// <param name="filed"></param>
+        /// <param name="field"></param>
         /// <param name="subkey"></param>
-        public static bool AutoHashRemove<T>(string[] filed, string subkey = "")
+        public static bool AutoHashRemove<T>(string[] field, string subkey = "")
         {
             var mainKey = BuildKey(typeof(T), subkey);
-            return HashRemove(mainKey, filed);
+            return HashRemove(mainKey, field);
         }
 
         /// <summary>

@@ -10,9 +10,9 @@ namespace Framework {
 		/// 构建适用于缓存的KEY
 		/// </summary>
 		/// <param name="key">KEY值标识</param>
-		/// <param name="filed">Hash键中的字段</param>
+		/// <param name="field">Hash键中的字段</param>
 		/// <returns></returns>
-		string BuildKey(string key, string filed = "");
+		string BuildKey(string key, string field = "");
 
 		/// <summary>
 		/// 获取缓存数据链接实例
@@ -63,9 +63,9 @@ namespace Framework {
 		/// 确定哈希字段中是否存在指定的值。
 		/// </summary>
 		/// <param name="key"></param>
-		/// <param name="filed"></param>
+		/// <param name="field"></param>
 		/// <returns></returns>
-		bool HashExists(string key, string filed);
+		bool HashExists(string key, string field);
 
 		/// <summary>
 		/// 返回 key 指定的哈希集中的所有字段和值。
@@ -78,41 +78,41 @@ namespace Framework {
 		/// 获取存储在哈希表中指定字段的值
 		/// </summary>
 		/// <param name="key"></param>
-		/// <param name="filed"></param>
+		/// <param name="field"></param>
 		/// <returns></returns>
-		string[] HashGet(string key, string[] filed);
+		string[] HashGet(string key, string[] field);
 
 		/// <summary>
 		/// 获取存储在哈希表中的指定字段的值
 		/// </summary>
 		/// <param name="key"></param>
-		/// <param name="filed"></param>
+		/// <param name="field"></param>
 		/// <returns></returns>
-		string HashGet(string key, string filed);
+		string HashGet(string key, string field);
 
 		/// <summary>
 		/// 设置存储在哈希表中指定字段的值
 		/// </summary>
 		/// <param name="key"></param>
-		/// <param name="filed"></param>
+		/// <param name="field"></param>
 		/// <param name="model"></param>
-		void HashSet(string key, string filed, string model);
+		void HashSet(string key, string field, string model);
 
 		/// <summary>
 		/// 移除指定Filed
 		/// </summary>
 		/// <param name="key"></param>
-		/// <param name="filed"></param>
+		/// <param name="field"></param>
 		/// <returns></returns>
-		bool HashRemove(string key, string filed);
+		bool HashRemove(string key, string field);
 
 		/// <summary>
 		/// 移除指定Filed数组
 		/// </summary>
 		/// <param name="key"></param>
-		/// <param name="filed"></param>
+		/// <param name="field"></param>
 		/// <returns></returns>
-		bool HashRemove(string key, string[] filed);
+		bool HashRemove(string key, string[] field);
 
 		/// <summary>
 		/// 返回哈希表中的字段数。

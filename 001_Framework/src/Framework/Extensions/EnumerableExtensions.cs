@@ -18,7 +18,7 @@ namespace Framework.Extensions
         {
             return collection.ExpandAndToString(t => t.ToString(), separator);
         }
-        public static string ExpandAndToString<T>(this IEnumerable<T> collection, Func<T, string> itemFormatFunc, string separetor = ",")
+        public static string ExpandAndToString<T>(this IEnumerable<T> collection, Func<T, string> itemFormatFunc, string separator = ",")
         {
             // Materializes a lazy source once, so Any, Count and the loop below do not enumerate
             // it three times; lists and arrays are used as they are.
@@ -38,7 +38,7 @@ namespace Framework.Extensions
                 if (indexIterator == collectionCount - 1)
                     result.Append(itemFormatFunc(item));
                 else
-                    result.Append(itemFormatFunc(item) + separetor);
+                    result.Append(itemFormatFunc(item) + separator);
                 indexIterator++;
             }
 
