@@ -150,13 +150,11 @@ namespace System
                 {
                     if (obj.GetType() == typeof(int))
                     {
-                        int val = (int)obj;
-                        strBuilder.AppendFormat("<{0}>{1}</{0}>", name, val);
+                        strBuilder.AppendFormat("<{0}>{1}</{0}>", name, obj);
                     }
                     else if (obj.GetType() == typeof(long))
                     {
-                        long val = (long)obj;
-                        strBuilder.AppendFormat("<{0}>{1}</{0}>", name, val);
+                        strBuilder.AppendFormat("<{0}>{1}</{0}>", name, obj);
                     }
                     else if (obj.GetType() == typeof(string))
                     {

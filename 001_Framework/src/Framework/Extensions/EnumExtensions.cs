@@ -70,9 +70,9 @@ namespace Framework.Extensions
             // The value__ field is the enum's backing field, not a member, so it is excluded
             // before parsing names. The first member with the given number wins when several share
             // it.
-            var attr = e.GetFields().Where(s => s.Name != "value__" && (int)Enum.Parse(e, s.Name) == value).FirstOrDefault();
+            var field = e.GetFields().Where(s => s.Name != "value__" && (int)Enum.Parse(e, s.Name) == value).FirstOrDefault();
 
-            if (attr != null && attr.GetCustomAttributes(typeof(DescriptionAttribute), true).FirstOrDefault() is DescriptionAttribute desAttr)
+            if (field != null && field.GetCustomAttributes(typeof(DescriptionAttribute), true).FirstOrDefault() is DescriptionAttribute desAttr)
             {
                 return desAttr.Description;
             }
@@ -86,11 +86,11 @@ namespace Framework.Extensions
         {
             if (!value.HasValue) return string.Empty;
 
-            var attr = e.GetFields().Where(s => s.Name != "value__" && (int)Enum.Parse(e, s.Name) == value).FirstOrDefault();
+            var field = e.GetFields().Where(s => s.Name != "value__" && (int)Enum.Parse(e, s.Name) == value).FirstOrDefault();
 
-            if (attr != null)
+            if (field != null)
             {
-                GroupEnum enumModel = attr.GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName);
+                GroupEnum enumModel = field.GetCustomAttributes(typeof(GroupEnum), true).OfType<GroupEnum>().FirstOrDefault(x => x.Group == groupName);
                 if (enumModel != null)
                 {
                     return enumModel.DisplayName;
