@@ -205,11 +205,11 @@ namespace System
         /// There is no parameterless constructor, so serializers that need one cannot create this
         /// type.
         /// </summary>
-        public TreeItem(object Value, object Text, object Html)
+        public TreeItem(object value, object text, object html)
         {
-            this.Value = Value;
-            this.Text = Text;
-            this.Html = Html;
+            this.Value = value;
+            this.Text = text;
+            this.Html = html;
         }
         /// <summary>
         /// 值
