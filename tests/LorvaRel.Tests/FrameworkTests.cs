@@ -210,13 +210,13 @@ namespace LorvaRel.Tests
         [Fact]
         public void GetBarParsesBarsAndBeats()
         {
-            var bars = TemopExtensions.GetBar("1,2|4|0|1-3|8|1|0\r\n\n6|4|0|1");
+            var bars = TempoExtensions.GetBar("1,2|4|0|1-3|8|1|0\r\n\n6|4|0|1");
             Assert.Equal(2, bars.Count);
             var beat = bars[0].Beats[0];
             Assert.Equal(new[] { 0, 1 }, beat.Strings);
             Assert.Equal((4, 0, 1, 1), (beat.Duration, beat.PickType, beat.PlayType, beat.MaxStrings));
             Assert.Equal(2, bars[0].BeatCount);
-            Assert.Throws<FormatException>(() => TemopExtensions.GetBar("1,|4|0|1"));
+            Assert.Throws<FormatException>(() => TempoExtensions.GetBar("1,|4|0|1"));
         }
     }
 }

@@ -5,7 +5,7 @@ using Framework.Extensions;
 
 namespace Evderix.Manager.Extensions
 {
-    public static class TemopExtensions
+    public static class TempoExtensions
     {
         /// <summary>
         /// Parses text where each non-empty line is one bar. Beats within a bar are separated by
