@@ -80,7 +80,7 @@ namespace Evderix.Shared
         /// <summary>
         /// 八分音符尾巴
         /// </summary>
-        public const string EightTaill = "M594-500q0 221-154 381-141 125-284 252-152 158-156 363l2-498q510-309 510-612 0-141-57-437 139 299 139 551z";
+        public const string EightTail = "M594-500q0 221-154 381-141 125-284 252-152 158-156 363l2-498q510-309 510-612 0-141-57-437 139 299 139 551z";
 
         /// <summary>
         /// 扫弦

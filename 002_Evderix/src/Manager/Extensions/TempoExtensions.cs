@@ -21,14 +21,14 @@ namespace Evderix.Manager.Extensions
             string[] bars = str.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var b in bars)
             {
-                var tempObj = new TempoBar();
+                var tempoBar = new TempoBar();
                 string[] beats = b.Split(new char[] { '-' });
                 foreach (var beat in beats)
                 {
                     // Each beat needs at least four '|' fields, or the indexing below throws.
                     string[] arr = beat.Split(new char[] { '|' });
                     // String numbers are shifted from 1-based to 0-based here.
-                    tempObj.Beats.Add(new TempoBeat
+                    tempoBar.Beats.Add(new TempoBeat
                     {
                         Strings = arr[0].Split(new char[] { ',' }).Select(s=> s.ToInt()-1).ToList(),
                         Duration = arr[1].ToInt(),
@@ -37,9 +37,9 @@ namespace Evderix.Manager.Extensions
                     });
                     // BeatCount equals Beats.Count as long as beats are added only through this
                     // loop.
-                    tempObj.BeatCount += 1;
+                    tempoBar.BeatCount += 1;
                 }
-                ret.Add(tempObj);
+                ret.Add(tempoBar);
             }
             return ret;
         }
