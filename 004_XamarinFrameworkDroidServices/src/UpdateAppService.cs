@@ -36,7 +36,7 @@ namespace XamarinFramework.Droid.Services
                 {
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
-                        if (UpdateInfo.IsForceUpdate == true)
+                        if (UpdateInfo.IsForceUpdate)
                         {
                             DialogsService.Instance.Alert("请确认", "您拒绝了App更新所需的访问存储卡的权限，请确认!!", "前去设置", false, () => {
                                 permissions.OpenAppSettings();
@@ -79,7 +79,7 @@ namespace XamarinFramework.Droid.Services
             FileInfo.FileName = AppInfo.PackageName + ".apk";
             request.SetDestinationInExternalPublicDir(Environment.DirectoryDownloads, FileInfo.FileName);
             request.SetAllowedOverRoaming(true);
-            if ((int)Build.VERSION.SdkInt >= 11)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb)
             {
                 request.AllowScanningByMediaScanner();
                 request.SetNotificationVisibility(DownloadVisibility.VisibleNotifyCompleted);
@@ -89,7 +89,7 @@ namespace XamarinFramework.Droid.Services
             {
                 Android.App.Application.Context.RegisterReceiver(new UpdateAppReceiver(), new IntentFilter(DownloadManager.ActionDownloadComplete));
                 BuildPercentDialog();
-                timer = new System.Threading.Timer(new TimerCallback(DownloadPercent), null, 0, 1000);
+                timer = new System.Threading.Timer(DownloadPercent, null, 0, 1000);
             }
         }
 
@@ -107,10 +107,10 @@ namespace XamarinFramework.Droid.Services
             int progressColumn = cursor.GetColumnIndexOrThrow(DownloadManager.ColumnBytesSoFar);
             int totalBytesColumn = cursor.GetColumnIndexOrThrow(DownloadManager.ColumnTotalSize);
             long total = cursor.GetLong(totalBytesColumn);
-            long so_far = cursor.GetLong(progressColumn);
+            long soFar = cursor.GetLong(progressColumn);
             cursor.Close();
             // The total is not known (-1) until the download has started.
-            var step = total > 0 ? (int)((so_far * 100) / total) : 0;
+            var step = total > 0 ? (int)((soFar * 100) / total) : 0;
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 if (step == 100)
@@ -148,14 +148,12 @@ namespace XamarinFramework.Droid.Services
             if (intent.Action.Equals(DownloadManager.ActionDownloadComplete))
             {
                 long downId = intent.GetLongExtra(DownloadManager.ExtraDownloadId, -1);
-                ISharedPreferences sPreferences = context.GetSharedPreferences(FileInfo.FileName, FileCreationMode.Private);
                 if (FileInfo.DownloadId == downId)
                 {
                     context.UnregisterReceiver(this);
                     try
                     {
-                        var service = Context.DownloadService;
-                        DownloadManager downloadManager = (DownloadManager)context.GetSystemService(service);
+                        DownloadManager downloadManager = (DownloadManager)context.GetSystemService(Context.DownloadService);
                         Intent install = new Intent(Intent.ActionView);
                         Android.Net.Uri uri = downloadManager.GetUriForDownloadedFile(downId);
                         install.SetDataAndType(uri, "application/vnd.android.package-archive");

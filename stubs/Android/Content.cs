@@ -47,20 +47,8 @@ namespace Android.Content
             foreach (var receiver in matching) receiver.OnReceive(this, intent);
         }
 
-        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
-
         public virtual void StartActivity(Intent intent) => Runtime.PhoneBridge.Report("intent: " + intent);
-
-        class SharedPreferences : ISharedPreferences
-        {
-            public SharedPreferences(string name) => Name = name;
-            public string Name { get; }
-        }
     }
-
-    public interface ISharedPreferences { }
-
-    public enum FileCreationMode { Private = 0 }
 
     [Flags]
     public enum ActivityFlags { NewTask = 0x10000000 }
