@@ -82,7 +82,7 @@ namespace LorvaRel.Tests
         [Fact]
         public void ANavigationBarTemplateReplacesTheOneBefore()
         {
-            var (phone, bar) = Showing(() => new NavigatioinBar { CenterType = ItemType.Template, LeftType = ItemType.Template, RightType = ItemType.Template });
+            var (phone, bar) = Showing(() => new NavigationBar { CenterType = ItemType.Template, LeftType = ItemType.Template, RightType = ItemType.Template });
             using var _ = phone;
             DataTemplate Template(string text) => new DataTemplate(() => new Label { Text = text });
             string[] Texts() => phone.OnMain(() => ((IElementController)bar).Descendants().OfType<Label>().Select(l => l.Text).ToArray());

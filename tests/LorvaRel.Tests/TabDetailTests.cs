@@ -27,7 +27,7 @@ namespace LorvaRel.Tests
             using (server)
             using (phone)
             {
-                Assert.Equal("小星星", phone.OnMain(() => ((BasePage)phone.TopPage).NavigatioinBar.CenterText));
+                Assert.Equal("小星星", phone.OnMain(() => ((BasePage)phone.TopPage).NavigationBar.CenterText));
                 var lines = Lines(phone);
                 Assert.Equal(2, lines.Length);
                 Assert.All(lines, l => Assert.Equal(1080, l.WidthRequest));

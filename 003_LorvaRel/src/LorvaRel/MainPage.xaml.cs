@@ -18,7 +18,7 @@ namespace LorvaRel
         public MainPage()
         {
             InitializeComponent();
-            NavigatioinBar.IsVisible = false;
+            NavigationBar.IsVisible = false;
             btnWebsite.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(async () =>

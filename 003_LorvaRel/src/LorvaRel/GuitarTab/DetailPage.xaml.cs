@@ -67,7 +67,7 @@ namespace LorvaRel.GuitarTab
 						var track = score.Tracks[0];
 						MainThread.BeginInvokeOnMainThread(() =>
 						{
-							this.NavigatioinBar.CenterText = score.ScoreInfo.Title;
+							this.NavigationBar.CenterText = score.ScoreInfo.Title;
 
 							ScoreRenderer renderer = new ScoreRenderer(new LayoutSetting((float)DeviceDisplay.MainDisplayInfo.Width));
 

@@ -22,8 +22,8 @@ namespace LorvaRel.GuitarTab
 		{
 			InitializeComponent();
 
-			NavigatioinBar.CenterText = "吉他谱";
-			NavigatioinBar.EnableRight = false;
+			NavigationBar.CenterText = "吉他谱";
+			NavigationBar.EnableRight = false;
 
 			// A new search starts again from page 0 with an empty list, so results from the old
 			// key are not mixed in.

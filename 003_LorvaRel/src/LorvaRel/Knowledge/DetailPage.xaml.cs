@@ -18,11 +18,11 @@ namespace LorvaRel.Knowledge
         {
             InitializeComponent();
 
-            NavigatioinBar.CenterText = "知识库";
-            NavigatioinBar.EnableLeft = false;
-            NavigatioinBar.EnableRight = true;
-            NavigatioinBar.RightImageSource = ImageSource.FromFile("Close.png");
-            NavigatioinBar.RightClick += (s, e) =>
+            NavigationBar.CenterText = "知识库";
+            NavigationBar.EnableLeft = false;
+            NavigationBar.EnableRight = true;
+            NavigationBar.RightImageSource = ImageSource.FromFile("Close.png");
+            NavigationBar.RightClick += (s, e) =>
             {
                 Navigation.PopModalAsync();
             };

@@ -33,9 +33,9 @@ namespace LorvaRel.Knowledge
 		{
             InitializeComponent();
             
-            this.NavigatioinBar.CenterText = "知识库";
-            this.NavigatioinBar.Margin = 0;
-            this.NavigatioinBar.Padding = 0;
+            this.NavigationBar.CenterText = "知识库";
+            this.NavigationBar.Margin = 0;
+            this.NavigationBar.Padding = 0;
             
             // Changing category starts over from page 0 with an empty list.
             this.listCategory.SelectionChanged += (sender, args) => {

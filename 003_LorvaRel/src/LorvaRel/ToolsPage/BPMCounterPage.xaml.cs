@@ -37,8 +37,8 @@ namespace LorvaRel.ToolsPage
         {
             InitializeComponent();
 
-            NavigatioinBar.CenterText = "计拍器";
-            NavigatioinBar.EnableRight = false;
+            NavigationBar.CenterText = "计拍器";
+            NavigationBar.EnableRight = false;
 
             // ClassId holds the Start or Stop state that the tap handler compares against, while
             // Text holds the displayed description.

@@ -19,17 +19,17 @@ namespace XamarinFramework.Controls
     /// Top bar with left, centre and right slots. Each slot is rebuilt from its Type, Text,
     /// ImageSource and ItemTemplate properties, and the Enable properties show or hide it.
     /// </summary>
-    public class NavigatioinBar : Grid
+    public class NavigationBar : Grid
     {
-        #region Fileds
+        #region Fields
         /// <summary>
         /// Applied to every slot label that currently exists; template content is not affected.
         /// </summary>
-        public static readonly BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(NavigatioinBar), Color.Black, BindingMode.TwoWay, propertyChanged: (b, o, n) =>
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(NavigationBar), Color.Black, BindingMode.TwoWay, propertyChanged: (b, o, n) =>
         {
             if (n == o || n == null) return;
             var color = (Color)n;
-            var bar = b as NavigatioinBar;
+            var bar = b as NavigationBar;
             // A label exists only once its slot has been built with Text or IconText, so slots
             // without a label are skipped. A label built later picks up TextColor in its build
             // method.
@@ -41,20 +41,20 @@ namespace XamarinFramework.Controls
                 bar.rightLabel.TextColor = color;
         });
 
-        #region Center Irems
-        public static readonly BindableProperty CenterTypeProperty = BindableProperty.Create("CenterType", typeof(ItemType), typeof(NavigatioinBar), ItemType.Text, BindingMode.TwoWay, propertyChanged: (b, o, n) =>
+        #region Center Items
+        public static readonly BindableProperty CenterTypeProperty = BindableProperty.Create("CenterType", typeof(ItemType), typeof(NavigationBar), ItemType.Text, BindingMode.TwoWay, propertyChanged: (b, o, n) =>
         {
             // Changing the type rebuilds the whole slot from the current property values.
             if (n == o) return;
-            (b as NavigatioinBar).buildCenterContainer();
+            (b as NavigationBar).buildCenterContainer();
         });
 
         public static readonly BindableProperty CenterImageSourceProperty = BindableProperty.Create(
-            "CenterImageSource", typeof(ImageSource), typeof(NavigatioinBar), null, BindingMode.TwoWay,
+            "CenterImageSource", typeof(ImageSource), typeof(NavigationBar), null, BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
                 if (n == o) return;
-                var bar = b as NavigatioinBar;
+                var bar = b as NavigationBar;
                 // The image is only updated while the slot shows an icon. Otherwise the new source
                 // stays stored and is applied the next time the slot is built with Icon or
                 // IconText.
@@ -65,11 +65,11 @@ namespace XamarinFramework.Controls
                 }
             });
 
-        public static readonly BindableProperty CenterTextProperty = BindableProperty.Create("CenterText", typeof(string), typeof(NavigatioinBar), "", BindingMode.TwoWay,
+        public static readonly BindableProperty CenterTextProperty = BindableProperty.Create("CenterText", typeof(string), typeof(NavigationBar), "", BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
                 if (n == o) return;
-                var bar = b as NavigatioinBar;
+                var bar = b as NavigationBar;
                 // Text is only pushed while the slot shows a label; for other types the value is
                 // read when the slot is next rebuilt.
                 if (bar.CenterType == ItemType.IconText || bar.CenterType == ItemType.Text)
@@ -78,11 +78,11 @@ namespace XamarinFramework.Controls
                 }
             });
 
-        public static readonly BindableProperty CenterItemTemplateProperty = BindableProperty.Create("CenterItemTemplate", typeof(DataTemplate), typeof(NavigatioinBar), null, BindingMode.TwoWay,
+        public static readonly BindableProperty CenterItemTemplateProperty = BindableProperty.Create("CenterItemTemplate", typeof(DataTemplate), typeof(NavigationBar), null, BindingMode.TwoWay,
     propertyChanged: (b, o, n) =>
     {
         if (n == o) return;
-        var bar = b as NavigatioinBar;
+        var bar = b as NavigationBar;
         if (bar.CenterType == ItemType.Template)
         {
             // When the slot is already in Template mode, it is rebuilt, so the new template's
@@ -91,11 +91,11 @@ namespace XamarinFramework.Controls
         }
     });
 
-        public static readonly BindableProperty EnableCenterProperty = BindableProperty.Create("EnableCenter", typeof(bool), typeof(NavigatioinBar), true, BindingMode.TwoWay,
+        public static readonly BindableProperty EnableCenterProperty = BindableProperty.Create("EnableCenter", typeof(bool), typeof(NavigationBar), true, BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
                 if (n == o) return;
-                (b as NavigatioinBar).centerLayout.IsVisible = (bool)n;
+                (b as NavigationBar).centerLayout.IsVisible = (bool)n;
             });
 
 
@@ -106,18 +106,18 @@ namespace XamarinFramework.Controls
         /// The left slot defaults to an icon and the right slot also defaults to Icon, while the
         /// centre defaults to Text.
         /// </summary>
-        public static readonly BindableProperty LeftTypeProperty = BindableProperty.Create("LeftType", typeof(ItemType), typeof(NavigatioinBar), ItemType.Icon, BindingMode.TwoWay, propertyChanged: (b, o, n) =>
+        public static readonly BindableProperty LeftTypeProperty = BindableProperty.Create("LeftType", typeof(ItemType), typeof(NavigationBar), ItemType.Icon, BindingMode.TwoWay, propertyChanged: (b, o, n) =>
         {
             if (n == o) return;
-            (b as NavigatioinBar).buildLeftContainer();
+            (b as NavigationBar).buildLeftContainer();
         });
 
         public static readonly BindableProperty LeftImageSourceProperty = BindableProperty.Create(
-            "LeftImageSource", typeof(ImageSource), typeof(NavigatioinBar), null, BindingMode.TwoWay,
+            "LeftImageSource", typeof(ImageSource), typeof(NavigationBar), null, BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
                 if (n == o) return;
-                var bar = b as NavigatioinBar;
+                var bar = b as NavigationBar;
                 if (bar.LeftType == ItemType.Icon || bar.LeftType == ItemType.IconText)
                 {
                     if (bar.leftImage != null)
@@ -128,49 +128,49 @@ namespace XamarinFramework.Controls
         /// <summary>
         /// Default text shown when the left slot is set to Text or IconText.
         /// </summary>
-        public static readonly BindableProperty LeftTextProperty = BindableProperty.Create("LeftText", typeof(string), typeof(NavigatioinBar), "返回", BindingMode.TwoWay,
+        public static readonly BindableProperty LeftTextProperty = BindableProperty.Create("LeftText", typeof(string), typeof(NavigationBar), "返回", BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
                 if (n == o) return;
-                var bar = b as NavigatioinBar;
+                var bar = b as NavigationBar;
                 if (bar.LeftType == ItemType.IconText || bar.LeftType == ItemType.Text)
                 {
                     bar.leftLabel.Text = bar.LeftText;
                 }
             });
 
-        public static readonly BindableProperty LeftItemTemplateProperty = BindableProperty.Create("LeftItemTemplate", typeof(DataTemplate), typeof(NavigatioinBar), null, BindingMode.TwoWay,
+        public static readonly BindableProperty LeftItemTemplateProperty = BindableProperty.Create("LeftItemTemplate", typeof(DataTemplate), typeof(NavigationBar), null, BindingMode.TwoWay,
     propertyChanged: (b, o, n) =>
     {
         if (n == o) return;
-        var bar = b as NavigatioinBar;
+        var bar = b as NavigationBar;
         if (bar.LeftType == ItemType.Template)
         {
             bar.buildLeftContainer();
         }
     });
 
-        public static readonly BindableProperty EnableLeftProperty = BindableProperty.Create("EnableLeft", typeof(bool), typeof(NavigatioinBar), true, BindingMode.TwoWay,
+        public static readonly BindableProperty EnableLeftProperty = BindableProperty.Create("EnableLeft", typeof(bool), typeof(NavigationBar), true, BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
                 if (n == o) return;
-                (b as NavigatioinBar).leftLayout.IsVisible = (bool)n;
+                (b as NavigationBar).leftLayout.IsVisible = (bool)n;
             });
         #endregion
 
         #region Right Items
-        public static readonly BindableProperty RightTypeProperty = BindableProperty.Create("RightType", typeof(ItemType), typeof(NavigatioinBar), ItemType.Icon, BindingMode.TwoWay, propertyChanged: (b, o, n) =>
+        public static readonly BindableProperty RightTypeProperty = BindableProperty.Create("RightType", typeof(ItemType), typeof(NavigationBar), ItemType.Icon, BindingMode.TwoWay, propertyChanged: (b, o, n) =>
         {
             if (n == o) return;
-            (b as NavigatioinBar).buildRightContainer();
+            (b as NavigationBar).buildRightContainer();
         });
 
         public static readonly BindableProperty RightImageSourceProperty = BindableProperty.Create(
-            "RightImageSource", typeof(ImageSource), typeof(NavigatioinBar), null, BindingMode.TwoWay,
+            "RightImageSource", typeof(ImageSource), typeof(NavigationBar), null, BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
                 if (n == o) return;
-                var bar = b as NavigatioinBar;
+                var bar = b as NavigationBar;
                 if (bar.RightType == ItemType.Icon || bar.RightType == ItemType.IconText)
                 {
                     if (bar.rightImage != null)
@@ -178,37 +178,37 @@ namespace XamarinFramework.Controls
                 }
             });
 
-        public static readonly BindableProperty RightTextProperty = BindableProperty.Create("RightText", typeof(string), typeof(NavigatioinBar), "", BindingMode.TwoWay,
+        public static readonly BindableProperty RightTextProperty = BindableProperty.Create("RightText", typeof(string), typeof(NavigationBar), "", BindingMode.TwoWay,
 propertyChanged: (b, o, n) =>
 {
     if (n == o) return;
-    var bar = b as NavigatioinBar;
+    var bar = b as NavigationBar;
     if (bar.RightType == ItemType.IconText || bar.RightType == ItemType.Text)
     {
         bar.rightLabel.Text = bar.RightText;
     }
 });
-        public static readonly BindableProperty RightItemTemplateProperty = BindableProperty.Create("RightItemTemplate", typeof(DataTemplate), typeof(NavigatioinBar), null, BindingMode.TwoWay,
+        public static readonly BindableProperty RightItemTemplateProperty = BindableProperty.Create("RightItemTemplate", typeof(DataTemplate), typeof(NavigationBar), null, BindingMode.TwoWay,
     propertyChanged: (b, o, n) =>
     {
         if (n == o) return;
-        var bar = b as NavigatioinBar;
+        var bar = b as NavigationBar;
         if (bar.RightType == ItemType.Template)
         {
             bar.buildRightContainer();
         }
     });
 
-        public static readonly BindableProperty EnableRightProperty = BindableProperty.Create("EnableRight", typeof(bool), typeof(NavigatioinBar), true, BindingMode.TwoWay,
+        public static readonly BindableProperty EnableRightProperty = BindableProperty.Create("EnableRight", typeof(bool), typeof(NavigationBar), true, BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
                 if (n == o) return;
-                (b as NavigatioinBar).rightLayout.IsVisible = (bool)n;
+                (b as NavigationBar).rightLayout.IsVisible = (bool)n;
             });
         #endregion
 
         #endregion
-        public NavigatioinBar()
+        public NavigationBar()
         {
             HorizontalOptions = LayoutOptions.FillAndExpand;
 
@@ -240,15 +240,15 @@ propertyChanged: (b, o, n) =>
             SetColumn(rightLayout, 2); SetRow(rightLayout, 1);
             Children.Add(rightLayout);
 
-            var statuBar = new StackLayout { HeightRequest = 0 };
-            SetRow(statuBar, 0);
-            Children.Add(statuBar);
+            var statusBar = new StackLayout { HeightRequest = 0 };
+            SetRow(statusBar, 0);
+            Children.Add(statusBar);
 
             // On iOS the spacer is 20 units tall so the items sit below the status bar; elsewhere
             // it stays at 0 and row 0 collapses.
             if (Device.RuntimePlatform == Device.iOS)
             {
-                statuBar.HeightRequest = 20;
+                statusBar.HeightRequest = 20;
             }
             // Built here because the build methods dereference the three layouts created above.
             // Default property values do not raise propertyChanged, so without these calls the

@@ -7,9 +7,9 @@ namespace LorvaRel.Library.Controls
 {
     public class BasePage : ContentPage
     {
-        NavigatioinBar navigatioin;
+        NavigationBar navigation;
         StackLayout template;
-        public NavigatioinBar NavigatioinBar => navigatioin;
+        public NavigationBar NavigationBar => navigation;
         public System.Collections.Generic.IList<View> Body => template.Children;
 
         public BasePage()
@@ -28,9 +28,9 @@ namespace LorvaRel.Library.Controls
 
 
             // 导航条
-            navigatioin = new NavigatioinBar();
-            grid.Children.Add(NavigatioinBar);
-            Grid.SetRow(NavigatioinBar, 0);
+            navigation = new NavigationBar();
+            grid.Children.Add(NavigationBar);
+            Grid.SetRow(NavigationBar, 0);
 
             // Headless layouts are dropped from the native view tree to cut render depth; they
             // must not need a background or gestures.

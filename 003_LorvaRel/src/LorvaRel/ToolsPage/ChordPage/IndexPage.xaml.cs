@@ -25,10 +25,10 @@ namespace LorvaRel.ToolsPage.ChordPage
         public IndexPage()
         {
             InitializeComponent();
-            NavigatioinBar.CenterText = "和弦";
-            NavigatioinBar.RightImageSource = ImageSource.FromFile("Setting.png");
-            NavigatioinBar.ClassId = "setting";
-            NavigatioinBar.RightClick += Pannel_Click;
+            NavigationBar.CenterText = "和弦";
+            NavigationBar.RightImageSource = ImageSource.FromFile("Setting.png");
+            NavigationBar.ClassId = "setting";
+            NavigationBar.RightClick += Pannel_Click;
             SetGuitar();
             rootScroll.SizeChanged += RootScroll_SizeChanged;
             chordType.SelectionChanged += (s, e) =>

@@ -33,11 +33,11 @@ namespace LorvaRel.ToolsPage.ChordPage {
             InitializeComponent();
 
             #region 初始化界面
-            NavigatioinBar.CenterText = "节奏";
-            NavigatioinBar.EnableLeft = false;
-            NavigatioinBar.EnableRight = true;
-            NavigatioinBar.RightImageSource = ImageSource.FromFile("Close.png");
-            NavigatioinBar.RightClick += (s, e) => {
+            NavigationBar.CenterText = "节奏";
+            NavigationBar.EnableLeft = false;
+            NavigationBar.EnableRight = true;
+            NavigationBar.RightImageSource = ImageSource.FromFile("Close.png");
+            NavigationBar.RightClick += (s, e) => {
                 Navigation.PopModalAsync();
                 // The result is taken after the pop has started, from the lists' selection at that
                 // moment. A second tap on close leaves the first result in place.

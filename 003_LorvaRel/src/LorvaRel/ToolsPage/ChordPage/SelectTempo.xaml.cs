@@ -33,11 +33,11 @@ namespace LorvaRel.ToolsPage.ChordPage
 		{
 			InitializeComponent();
 
-			NavigatioinBar.CenterText = "节奏";
-			NavigatioinBar.EnableLeft = false;
-			NavigatioinBar.EnableRight = true;
-			NavigatioinBar.RightImageSource = ImageSource.FromFile("Close.png");
-			NavigatioinBar.RightClick += delegate
+			NavigationBar.CenterText = "节奏";
+			NavigationBar.EnableLeft = false;
+			NavigationBar.EnableRight = true;
+			NavigationBar.RightImageSource = ImageSource.FromFile("Close.png");
+			NavigationBar.RightClick += delegate
 			{
 				Navigation.PopModalAsync();
 				// TrySetResult rather than SetResult, so a second tap on close does not throw once

@@ -26,10 +26,10 @@ namespace LorvaRel.ToolsPage.ChordPage
 		{
 			InitializeComponent ();
 
-            NavigatioinBar.CenterText = "设置";
-            NavigatioinBar.EnableLeft = false;
-            NavigatioinBar.EnableRight = true;
-            NavigatioinBar.RightImageSource = ImageSource.FromFile("Close.png");
+            NavigationBar.CenterText = "设置";
+            NavigationBar.EnableLeft = false;
+            NavigationBar.EnableRight = true;
+            NavigationBar.RightImageSource = ImageSource.FromFile("Close.png");
 
             this.model = model;
             displayRoot.IsOn = model.DisplayRoot;
@@ -41,7 +41,7 @@ namespace LorvaRel.ToolsPage.ChordPage
             soundModel.SelectedIndex = model.SoundModel;
             keepScreen.IsOn = model.KeepScreen;
 
-            NavigatioinBar.RightClick += (s, e) =>
+            NavigationBar.RightClick += (s, e) =>
             {
                 Navigation.PopModalAsync();
 

@@ -11,8 +11,8 @@ namespace LorvaRel.ToolsPage.MetronomePage
 
         public IndexPage()
         {
-            NavigatioinBar.CenterText = "节拍器";
-            NavigatioinBar.EnableRight = false;
+            NavigationBar.CenterText = "节拍器";
+            NavigationBar.EnableRight = false;
             var page = new ElectronicsPages();
             metronome = page;
             Body.Add(page);

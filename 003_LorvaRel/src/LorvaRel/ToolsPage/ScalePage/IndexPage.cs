@@ -36,10 +36,10 @@ namespace LorvaRel.ToolsPage.ScalePage
         public IndexPage()
         {
             InitializeComponent();
-            this.NavigatioinBar.CenterText = "音阶图";
-            this.NavigatioinBar.RightImageSource = ImageSource.FromFile("Setting.png");
-            this.NavigatioinBar.RightClick += Pannel_Click;
-            this.NavigatioinBar.ClassId = "setting";
+            this.NavigationBar.CenterText = "音阶图";
+            this.NavigationBar.RightImageSource = ImageSource.FromFile("Setting.png");
+            this.NavigationBar.RightClick += Pannel_Click;
+            this.NavigationBar.ClassId = "setting";
             this.SetKey();
             this.SetGuitar();
             this.SetScale();

@@ -17,10 +17,10 @@ namespace LorvaRel.ToolsPage.ScalePage
         public SelectPage(string type, string title, List<Models.IdTextModel> source, int index = 0)
         {
             InitializeComponent();
-            NavigatioinBar.CenterText = title;
-            NavigatioinBar.EnableLeft = false;
-            NavigatioinBar.EnableRight = true;
-            NavigatioinBar.RightImageSource = ImageSource.FromFile("Close.png");
+            NavigationBar.CenterText = title;
+            NavigationBar.EnableLeft = false;
+            NavigationBar.EnableRight = true;
+            NavigationBar.RightImageSource = ImageSource.FromFile("Close.png");
             listData.ItemsSource = source;
             // Marks the caller's current choice.
             listData.SelectedItem = listData.GetSelectedItem(index);
@@ -34,7 +34,7 @@ namespace LorvaRel.ToolsPage.ScalePage
                 await Navigation.PopModalAsync();
                 ((VisualElement)listData).IsEnabled = true;
             };
-            NavigatioinBar.RightClick += async (s, e) =>
+            NavigationBar.RightClick += async (s, e) =>
             {
                 // Close returns the current selection, so without a tap the caller gets the
                 // starting index back. Once a result is given, a further tap does nothing.

@@ -22,10 +22,10 @@ namespace LorvaRel.ToolsPage.ScalePage
         public SettingPage(ScaleSetting model)
         {
             InitializeComponent();
-            this.NavigatioinBar.CenterText = "设置";
-            NavigatioinBar.EnableLeft = false;
-            NavigatioinBar.EnableRight = true;
-            NavigatioinBar.RightImageSource = ImageSource.FromFile("Close.png");
+            this.NavigationBar.CenterText = "设置";
+            NavigationBar.EnableLeft = false;
+            NavigationBar.EnableRight = true;
+            NavigationBar.RightImageSource = ImageSource.FromFile("Close.png");
             this.model = model;
             // Switches are filled on every Appearing, not once, so reappearing resets them to the
             // model's values.
@@ -39,7 +39,7 @@ namespace LorvaRel.ToolsPage.ScalePage
                 fretBoardStyle.SelectedIndex = model.FretBoardStyle;
                 keepScreen.IsOn = model.KeepScreen;
             };
-            this.NavigatioinBar.RightClick += (s, e) =>
+            this.NavigationBar.RightClick += (s, e) =>
             {
                 this.Navigation.PopModalAsync();
                 // IsOn is nullable; an undetermined switch is stored as false.
