@@ -37,14 +37,12 @@ namespace LorvaRel
                 })
             });
 
-            btnBMPCounter.Clicked += async (object s, EventArgs e) =>
+            btnBPMCounter.Clicked += async (object s, EventArgs e) =>
             {
                 // Same guard as the website link: every button shares one loading state, so one
                 // open page blocks taps on all of them.
                 if (!ShowLoading())
                     return;
-
-                ShowLoading();
 
                 var page = new ToolsPage.BPMCounterPage();
                 await Navigation.PushAsync(page);
@@ -58,7 +56,6 @@ namespace LorvaRel
                 if (!ShowLoading())
                     return;
 
-                ShowLoading();
                 var page = new ToolsPage.ScalePage.IndexPage();
                 await Navigation.PushAsync(page);
 
@@ -70,9 +67,8 @@ namespace LorvaRel
                 if (!ShowLoading())
                     return;
 
-                ShowLoading();
-                var scalePage = new ToolsPage.ChordPage.IndexPage();
-                await Navigation.PushAsync(scalePage);
+                var page = new ToolsPage.ChordPage.IndexPage();
+                await Navigation.PushAsync(page);
 
                 HiddenLoading();
             };
@@ -82,9 +78,8 @@ namespace LorvaRel
                 if (!ShowLoading())
                     return;
 
-                ShowLoading();
-                var scalePage = new ToolsPage.MetronomePage.IndexPage();
-                await Navigation.PushAsync(scalePage);
+                var page = new ToolsPage.MetronomePage.IndexPage();
+                await Navigation.PushAsync(page);
 
                 HiddenLoading();
             };
@@ -94,9 +89,8 @@ namespace LorvaRel
                 if (!ShowLoading())
                     return;
 
-                ShowLoading();
-                var scalePage = new Knowledge.IndexPage();
-                await Navigation.PushAsync(scalePage);
+                var page = new Knowledge.IndexPage();
+                await Navigation.PushAsync(page);
 
                 HiddenLoading();
             };
@@ -106,9 +100,8 @@ namespace LorvaRel
                 if (!ShowLoading())
                     return;
 
-                ShowLoading();
-                var scalePage = new GuitarTab.IndexPage();
-                await Navigation.PushAsync(scalePage);
+                var page = new GuitarTab.IndexPage();
+                await Navigation.PushAsync(page);
 
                 HiddenLoading();
             };
