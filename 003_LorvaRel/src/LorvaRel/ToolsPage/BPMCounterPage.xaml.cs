@@ -27,7 +27,7 @@ namespace LorvaRel.ToolsPage
         decimal averageBPM;
         decimal currentBPM;
         decimal lastBPM;
-        decimal chageBPM;
+        decimal changeBPM;
         decimal lastAverage;
         decimal changeAverage;
         DateTime lastTime;
@@ -126,7 +126,7 @@ namespace LorvaRel.ToolsPage
             currentBPM = Convert.ToDecimal((1.0 / (result / 1000)) * 60);
             // Rounds the change to one decimal place. For example, 121.37 - 119.2 = 2.17 becomes
             // 21.7, which rounds to 22 and is shown as 2.2.
-            chageBPM = Math.Round((currentBPM - lastBPM) * 10) / 10;
+            changeBPM = Math.Round((currentBPM - lastBPM) * 10) / 10;
 
             totalCount++;
             totalBPM += currentBPM;
@@ -141,10 +141,10 @@ namespace LorvaRel.ToolsPage
             lastTime = currentTime;
 
             // Zero and positive changes get an explicit plus sign.
-            if (chageBPM >= 0)
-                txtLastBPMDiff.Text = "+" + chageBPM.ToString();
+            if (changeBPM >= 0)
+                txtLastBPMDiff.Text = "+" + changeBPM.ToString();
             else
-                txtLastBPMDiff.Text = chageBPM.ToString();
+                txtLastBPMDiff.Text = changeBPM.ToString();
 
             if (changeAverage >= 0)
                 txtAvgBPMDiff.Text = "+" + changeAverage.ToString();
@@ -162,7 +162,7 @@ namespace LorvaRel.ToolsPage
         void Reset()
         {
             totalCount = 0;
-            totalBPM = averageBPM = currentBPM = lastBPM = chageBPM = lastAverage = changeAverage = 0;
+            totalBPM = averageBPM = currentBPM = lastBPM = changeBPM = lastAverage = changeAverage = 0;
 
             txtAvgBPM.Text = txtLastBPM.Text = txtLastBPMDiff.Text = txtAvgBPMDiff.Text = txtTotalHits.Text = "0";
             txtTotalTime.Stop();

@@ -48,10 +48,9 @@ namespace LorvaRel.Library.Controls
 
 
             //设置加载样式
-            var s = new StackLayout();
-            loadingPannel = s;
-            s.BackgroundColor = Color.Black;
-            s.Opacity = 0.6;
+            loadingPannel = new StackLayout();
+            loadingPannel.BackgroundColor = Color.Black;
+            loadingPannel.Opacity = 0.6;
             loading = new SfBusyIndicator
             {
                 IsBusy = true,
@@ -62,11 +61,11 @@ namespace LorvaRel.Library.Controls
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            s.Children.Add(loading);
+            loadingPannel.Children.Add(loading);
             // Added after the body in the same row so the translucent overlay draws on top of the
             // page content.
-            grid.Children.Add(s);
-            Grid.SetRow(s, 1);
+            grid.Children.Add(loadingPannel);
+            Grid.SetRow(loadingPannel, 1);
 
             Content = grid;
         }
