@@ -52,15 +52,15 @@ namespace LorvaRel.Tests
         }
 
         [Fact]
-        public void SetSteamSoundCopiesThePcmAfterTheHeaderAtAnEvenOffset()
+        public void SetStreamSoundCopiesThePcmAfterTheHeaderAtAnEvenOffset()
         {
             var wav = new MemoryStream(new byte[44].Concat(TestData.Pcm(7, 8, 9)).ToArray());
             var data = new byte[8];
-            WAVFile.SetSteamSound(wav, data, 3);
+            WAVFile.SetStreamSound(wav, data, 3);
             Assert.Equal(new short[] { 0, 7, 8, 9 }, Enumerable.Range(0, 4).Select(i => TestData.Sample(data, i)));
-            WAVFile.SetSteamSound(wav, data, 6);
+            WAVFile.SetStreamSound(wav, data, 6);
             Assert.Equal(7, TestData.Sample(data, 3));
-            WAVFile.SetSteamSound(null, data, 0);
+            WAVFile.SetStreamSound(null, data, 0);
             Assert.Equal(TestData.Pcm(7, 8, 9), WAVFile.LoadDataFromStream(new MemoryStream(Enumerable.Repeat((byte)1, 44).Concat(TestData.Pcm(7, 8, 9)).ToArray())));
             Assert.Equal((4, 4), (5.Fix2(), 4.Fix2()));
         }

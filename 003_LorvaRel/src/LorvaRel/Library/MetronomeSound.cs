@@ -87,29 +87,29 @@ namespace LorvaRel.Library
                 case 8:
                     // Splits the beat into four quarters and plays on the first and fourth.
                     int stepOct1 = WAVFile.Fix2(step / 4);
-                    WAVFile.SetSteamSound(stream, data, start);
-                    WAVFile.SetSteamSound(stream, data, start + stepOct1 * 3);
+                    WAVFile.SetStreamSound(stream, data, start);
+                    WAVFile.SetStreamSound(stream, data, start + stepOct1 * 3);
                     break;
                 case 9:
                     // Quarter grid; clicks on the first, third and fourth quarters.
                     int stepOct2 = WAVFile.Fix2(step / 4);
-                    WAVFile.SetSteamSound(stream, data, start);
-                    WAVFile.SetSteamSound(stream, data, start + stepOct2 * 2);
-                    WAVFile.SetSteamSound(stream, data, start + stepOct2 * 3);
+                    WAVFile.SetStreamSound(stream, data, start);
+                    WAVFile.SetStreamSound(stream, data, start + stepOct2 * 2);
+                    WAVFile.SetStreamSound(stream, data, start + stepOct2 * 3);
                     break;
                 case 10:
                     // Quarter grid; clicks on the first, second and fourth quarters.
                     int stepOct3 = WAVFile.Fix2(step / 4);
-                    WAVFile.SetSteamSound(stream, data, start);
-                    WAVFile.SetSteamSound(stream, data, start + stepOct3);
-                    WAVFile.SetSteamSound(stream, data, start + stepOct3 * 3);
+                    WAVFile.SetStreamSound(stream, data, start);
+                    WAVFile.SetStreamSound(stream, data, start + stepOct3);
+                    WAVFile.SetStreamSound(stream, data, start + stepOct3 * 3);
                     break;
                 default:
                     //节奏型位置
                     int stepCount = WAVFile.Fix2(step / rhythm);
                     for (int r = 0; r < rhythm; r++)
                     {
-                        WAVFile.SetSteamSound(stream, data, start + stepCount * r);
+                        WAVFile.SetStreamSound(stream, data, start + stepCount * r);
                     }
                     break;
             }

@@ -82,7 +82,7 @@ namespace LorvaRel.Library
         /// <param name="soundSource">音源</param>
         /// <param name="data">目标数据</param>
         /// <param name="startIndex">开始位置</param>
-        public static void SetSteamSound(Stream soundSource, byte[] data, int startIndex)
+        public static void SetStreamSound(Stream soundSource, byte[] data, int startIndex)
         {
             if (soundSource != null)
             {
