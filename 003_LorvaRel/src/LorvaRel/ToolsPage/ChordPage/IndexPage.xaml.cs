@@ -47,8 +47,7 @@ namespace LorvaRel.ToolsPage.ChordPage
                     if (!ShowLoading()) return;
                     SelectTempo page = new SelectTempo(setting.SelectTempo);
                     await Navigation.PushModalAsync(page);
-                    int page_result = await page.ReturnValue;
-                    setting.SelectTempo = page_result;
+                    setting.SelectTempo = await page.ReturnValue;
                     setting.Save(setting);
                     lblTempo.Source = ImageSource.FromResource($"LorvaRel.Resources.Tempo.{setting.SelectTempo + 1}.png");
                     SetChordType();
@@ -71,7 +70,7 @@ namespace LorvaRel.ToolsPage.ChordPage
         {
             fretboardScale = rootScroll.Width / fretboardSize.Width;
             fretboard.HeightRequest = fretboardSize.Height * fretboardScale;
-            fretNodeSize = fretboardScale.GetFretNoteSize();
+            fretNoteSize = fretboardScale.GetFretNoteSize();
             stringPostions = fretboardScale.GetGuitarStringPostion();
             fretPostions = fretboardScale.GetGuitarFretPostion();
             // Font scales with the board, e.g. a scale of 1.5 gives size 24.
@@ -108,16 +107,16 @@ namespace LorvaRel.ToolsPage.ChordPage
             // BeginInvokeOnMainThread below.
             Task.Run(() =>
             {
-                foreach (int[] store in allNotes)
+                foreach (int[] note in allNotes)
                 {
-                    int strings = store[0];
-                    int gauge = store[1];
-                    int display = store[2];
-                    if (strings > -1)
+                    int fret = note[0];
+                    int gauge = note[1];
+                    int display = note[2];
+                    if (fret > -1)
                     {
                         // A fret of N on a string sounds N semitones above that string's open
                         // note, e.g. gauge 1 (open 57) at fret 3 gives 60.
-                        int midiValue = baseMidiValue[gauge] + strings;
+                        int midiValue = baseMidiValue[gauge] + fret;
                         SfButton btn = new SfButton
                         {
                             TextColor = Color.Black,
@@ -142,7 +141,7 @@ namespace LorvaRel.ToolsPage.ChordPage
                         }
                         btn.Clicked += Note_Clicked;
                         SetChordMidiValue(gauge, midiValue);
-                        allItems.Add(new NoteItem(btn, stringPostions[gauge], fretPostions[strings], fretNodeSize.Width, fretNodeSize.Height));
+                        allItems.Add(new NoteItem(btn, stringPostions[gauge], fretPostions[fret], fretNoteSize.Width, fretNoteSize.Height));
                     }
                     else
                     {
@@ -153,7 +152,7 @@ namespace LorvaRel.ToolsPage.ChordPage
                         };
                         // Muted and open markers are drawn at the start of the visible fret range,
                         // since the board is scrolled to that fret.
-                        allItems.Add(new NoteItem(btn, stringPostions[gauge], fretPostions[scrollIndex], fretNodeSize.Width, fretNodeSize.Height));
+                        allItems.Add(new NoteItem(btn, stringPostions[gauge], fretPostions[scrollIndex], fretNoteSize.Width, fretNoteSize.Height));
                     }
                 }
                 for (int i = 0; i < baseMidiValue.Length; i++)
@@ -172,16 +171,16 @@ namespace LorvaRel.ToolsPage.ChordPage
                         };
                         btn.Clicked += Note_Clicked;
                         SetChordMidiValue(i, midiValue);
-                        allItems.Add(new NoteItem(btn, stringPostions[i], fretPostions[scrollIndex], fretNodeSize.Width, fretNodeSize.Height));
+                        allItems.Add(new NoteItem(btn, stringPostions[i], fretPostions[scrollIndex], fretNoteSize.Width, fretNoteSize.Height));
                     }
                 }
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    foreach (var store in allItems)
+                    foreach (var item in allItems)
                     {
-                        AbsoluteLayout.SetLayoutBounds(store.Button, new Rectangle(store.Strings, store.Fret, store.Width, store.Height));
-                        AbsoluteLayout.SetLayoutFlags(store.Button, AbsoluteLayoutFlags.None);
-                        fretBoardNote.Children.Add(store.Button);
+                        AbsoluteLayout.SetLayoutBounds(item.Button, new Rectangle(item.Strings, item.Fret, item.Width, item.Height));
+                        AbsoluteLayout.SetLayoutFlags(item.Button, AbsoluteLayoutFlags.None);
+                        fretBoardNote.Children.Add(item.Button);
                     }
                     HiddenLoading();
                     // A running loop is restarted on the main thread, since Stop and Start change
@@ -235,8 +234,7 @@ namespace LorvaRel.ToolsPage.ChordPage
                     if (!ShowLoading()) return;
                     SettingPage page = new SettingPage(setting);
                     await Navigation.PushModalAsync(page);
-                    var model = await page.ReturnValue;
-                    setting = model;
+                    setting = await page.ReturnValue;
                     SetGuitar();
                     SetChordType();
                     break;
@@ -292,7 +290,7 @@ namespace LorvaRel.ToolsPage.ChordPage
             var maxStep = tempo.MaxStep;
             // One loop of the pattern spans 30000 ms split into MaxStep steps, e.g. MaxStep 8
             // gives 3750 ms per step.
-            var interval = TimeSpan.FromMilliseconds(30000 / tempo.MaxStep);
+            var interval = TimeSpan.FromMilliseconds(30000 / maxStep);
             byte[] b1 = new byte[GetSampleSizeInBytes(interval)];
             byte[] b2 = new byte[b1.Length];
             byte[] b3 = new byte[b1.Length];
@@ -328,22 +326,22 @@ namespace LorvaRel.ToolsPage.ChordPage
                     switch (item)
                     {
                         case 1:
-                            WAVFile.SetSteamSound(soundSources[0], b1, startIndex);
+                            WAVFile.SetStreamSound(soundSources[0], b1, startIndex);
                             break;
                         case 2:
-                            WAVFile.SetSteamSound(soundSources[1], b2, startIndex);
+                            WAVFile.SetStreamSound(soundSources[1], b2, startIndex);
                             break;
                         case 3:
-                            WAVFile.SetSteamSound(soundSources[2], b3, startIndex);
+                            WAVFile.SetStreamSound(soundSources[2], b3, startIndex);
                             break;
                         case 4:
-                            WAVFile.SetSteamSound(soundSources[3], b4, startIndex);
+                            WAVFile.SetStreamSound(soundSources[3], b4, startIndex);
                             break;
                         case 5:
-                            WAVFile.SetSteamSound(soundSources[4], b5, startIndex);
+                            WAVFile.SetStreamSound(soundSources[4], b5, startIndex);
                             break;
                         case 6:
-                            WAVFile.SetSteamSound(soundSources[5], b6, startIndex);
+                            WAVFile.SetStreamSound(soundSources[5], b6, startIndex);
                             break;
                     }
                 }
@@ -411,7 +409,7 @@ namespace LorvaRel.ToolsPage.ChordPage
         /// 數字顯示預設大小
         /// </summary>
         private int fontSize = 24;
-        private Size fretNodeSize;
+        private Size fretNoteSize;
         private double[] stringPostions;
         private double[] fretPostions;
         private double fretboardScale;

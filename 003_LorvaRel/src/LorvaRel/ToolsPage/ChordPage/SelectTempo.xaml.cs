@@ -45,12 +45,12 @@ namespace LorvaRel.ToolsPage.ChordPage
 				tcs.TrySetResult(listTempo.GetSelectedIndex());
 			};
 
-			List<ImageSource> ImageList = new List<ImageSource>();
+			List<ImageSource> imageList = new List<ImageSource>();
 			// Produces ninety images whose resource names run 1 to 90, so list position 0 shows
 			// image 1.
 			for (int i = 1; i < 91; i++)
-				ImageList.Add(ImageSource.FromResource(string.Format("LorvaRel.Resources.Tempo.{0}.png", i)));
-			listTempo.ItemsSource = ImageList;
+				imageList.Add(ImageSource.FromResource(string.Format("LorvaRel.Resources.Tempo.{0}.png", i)));
+			listTempo.ItemsSource = imageList;
 			// Set before the handler is attached, so the initial highlight does not raise it.
 			listTempo.SelectedItem = listTempo.GetSelectedItem(selectTempo);
 			listTempo.SelectionChanged += (sender, e) =>
