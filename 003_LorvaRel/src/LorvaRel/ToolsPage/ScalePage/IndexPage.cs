@@ -20,7 +20,7 @@ namespace LorvaRel.ToolsPage.ScalePage
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class IndexPage : LorvaRel.Library.Controls.BasePage
     {
-        Size fretNodeSize;
+        Size fretNoteSize;
         double[] stringPostions;
         double[] fretPostions;
         double fretboardScale;
@@ -65,10 +65,10 @@ namespace LorvaRel.ToolsPage.ScalePage
             // design height of 400 becomes 200.
             this.fretboardScale = this.rootScroll.Width / fretboardSize.Width;
             this.fretboard.HeightRequest = fretboardSize.Height * fretboardScale;
-            this.fretNodeSize = FretboardExtensions.GetFretNoteSize(fretboardScale);
+            this.fretNoteSize = FretboardExtensions.GetFretNoteSize(fretboardScale);
             this.stringPostions = FretboardExtensions.GetGuitarStringPostion(fretboardScale);
             this.fretPostions = FretboardExtensions.GetGuitarFretPostion(fretboardScale);
-            // DisplayScale reads fretPostions, stringPostions and fretNodeSize, so it must run
+            // DisplayScale reads fretPostions, stringPostions and fretNoteSize, so it must run
             // after they are set above.
             this.DisplayScale();
             // Unsubscribing means the fretboard scale and positions are computed only once, from
@@ -99,12 +99,12 @@ namespace LorvaRel.ToolsPage.ScalePage
                 case "guitar":
                     if (!this.ShowLoading())
                         return;
-                    var guiteModelSource = (from s in (typeof(GuitarType)).ListItem()
+                    var guitarSource = (from s in (typeof(GuitarType)).ListItem()
                                             select new IdTextModel(s.Value, s.Text))
                                             .ToList();
-                    var guiteModelPage = new SelectPage("guitar", "吉他", guiteModelSource, setting.SelectGuitar);
-                    await this.Navigation.PushModalAsync(guiteModelPage);
-                    this.setting.SelectGuitar = (int)await guiteModelPage.ReturnValue;
+                    var guitarPage = new SelectPage("guitar", "吉他", guitarSource, setting.SelectGuitar);
+                    await this.Navigation.PushModalAsync(guitarPage);
+                    this.setting.SelectGuitar = (int)await guitarPage.ReturnValue;
                     // The tuning index is reset to 0 because the previous tuning was chosen from
                     // the list for another instrument.
                     this.setting.SelectTuning = 0;
@@ -213,34 +213,34 @@ namespace LorvaRel.ToolsPage.ScalePage
                 // The root is located in the MIDI list by matching the key's sharp name. Each
                 // scale slot i is then read i entries past it. For example, with the root at index
                 // 40, a true Data[4] adds the BaseStep of entry 44.
-                var keyMultiValue = this.midiMapperSource.IndexOf(this.midiMapperSource.FirstOrDefault(s => s.Name == this.keySource[setting.SelectKey].Name));
+                var keyMidiIndex = this.midiMapperSource.IndexOf(this.midiMapperSource.FirstOrDefault(s => s.Name == this.keySource[setting.SelectKey].Name));
                 var includeNotes = this.scaleMapperSource[setting.SelectScale].Data;
                 for (int i = 0; i < includeNotes.Count; i++)
                 {
                     if (includeNotes[i])
                     {
-                        includeKey.Add(this.midiMapperSource[keyMultiValue + i].BaseStep);
+                        includeKey.Add(this.midiMapperSource[keyMidiIndex + i].BaseStep);
                     }
                 }
                 for (int i = 0; i < tuning.Count; i++)
                 {
                     // Each string's open note is found by matching its tuning value against the
                     // MIDI list.
-                    var strMultiValue = this.midiMapperSource.IndexOf(this.midiMapperSource.FirstOrDefault(s => s.Value == tuning[i]));
+                    var stringMidiIndex = this.midiMapperSource.IndexOf(this.midiMapperSource.FirstOrDefault(s => s.Value == tuning[i]));
                     for (int j = 0; j < fretPostions.Length; j++)
                     {
                         // Fret j is j entries above the open string. So fret 0 is the open note
                         // itself, and fret 12 is twelve entries higher.
-                        var multiValue = this.midiMapperSource[strMultiValue + j];
+                        var midi = this.midiMapperSource[stringMidiIndex + j];
                         // The open string (fret 0) is always drawn, even when its note is outside
                         // the scale.
-                        if (includeKey.Contains(multiValue.BaseStep) || j == 0)
+                        if (includeKey.Contains(midi.BaseStep) || j == 0)
                         {
                             var button = new SfButton()
                             {
                                 TextColor = Color.Black,
                                 FontAttributes = FontAttributes.Bold,
-                                ClassId = multiValue.Value.ToString(),
+                                ClassId = midi.Value.ToString(),
                                 WidthRequest = 33,
                                 HeightRequest = 34,
                                 BackgroundColor = Color.Transparent,
@@ -252,27 +252,27 @@ namespace LorvaRel.ToolsPage.ScalePage
                             {
                                 if (setting.FlatModel)
                                 {
-                                    button.Text = multiValue.NameFlat;
+                                    button.Text = midi.NameFlat;
                                 }
                                 else
                                 {
-                                    button.Text = multiValue.Name;
+                                    button.Text = midi.Name;
                                 }
                             }
                             else
                             {
                                 if (setting.FlatModel)
                                 {
-                                    button.Text = multiValue.BaseNameFlat;
+                                    button.Text = midi.BaseNameFlat;
                                 }
                                 else
                                 {
-                                    button.Text = multiValue.BaseName;
+                                    button.Text = midi.BaseName;
                                 }
                             }
                             // The root is matched against the key's sharp name, as BaseName is,
                             // whichever name the flat mode shows.
-                            if (setting.DisplayRoot && multiValue.BaseName.Equals(this.keySource[setting.SelectKey].Name, StringComparison.CurrentCultureIgnoreCase))
+                            if (setting.DisplayRoot && midi.BaseName.Equals(this.keySource[setting.SelectKey].Name, StringComparison.CurrentCultureIgnoreCase))
                             {
                                 button.BackgroundImage = "Note0.png";
                             }
@@ -283,7 +283,7 @@ namespace LorvaRel.ToolsPage.ScalePage
 
                             // Notes outside the scale can only be open-string notes here. They are
                             // shown at half opacity.
-                            if (!includeKey.Contains(multiValue.BaseStep))
+                            if (!includeKey.Contains(midi.BaseStep))
                             {
                                 button.Opacity = 0.5;
                             }
@@ -303,7 +303,7 @@ namespace LorvaRel.ToolsPage.ScalePage
                                     player.Play();
                                 });
                             };
-                            allItems.Add(new NoteItem(button, stringPostions[i], fretPostions[j], fretNodeSize.Width, fretNodeSize.Height));
+                            allItems.Add(new NoteItem(button, stringPostions[i], fretPostions[j], fretNoteSize.Width, fretNoteSize.Height));
                         }
                     }
                 }

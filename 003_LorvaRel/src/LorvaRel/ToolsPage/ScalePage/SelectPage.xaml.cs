@@ -27,12 +27,12 @@ namespace LorvaRel.ToolsPage.ScalePage
 
             listData.SelectionChanged += async (s, e) =>
             {
-                ((VisualElement)listData).IsEnabled = false;
+                listData.IsEnabled = false;
                 // Disabling the list first keeps taps out; a close tap before the pop finishes
                 // leaves this result in place and pops nothing more.
                 if (!tcs.TrySetResult(listData.GetSelectedIndex())) return;
                 await Navigation.PopModalAsync();
-                ((VisualElement)listData).IsEnabled = true;
+                listData.IsEnabled = true;
             };
             NavigationBar.RightClick += async (s, e) =>
             {
