@@ -80,9 +80,9 @@ namespace LorvaRel.GuitarTab
 		{
 			this.listTab.IsBusy = true;
 
-			var response = HttpClientExtensions.PostJson<ModelBase<Evderix.Shared.HttpModels.GuitarTabList.Request>, APIResultModel<System.Collections.Generic.List<GuitarTabList.Result>>>("GuitarTabList", new ModelBase<Evderix.Shared.HttpModels.GuitarTabList.Request>()
+			var response = HttpClientExtensions.PostJson<ModelBase<GuitarTabList.Request>, APIResultModel<System.Collections.Generic.List<GuitarTabList.Result>>>("GuitarTabList", new ModelBase<GuitarTabList.Request>()
 			{
-				Data = new Evderix.Shared.HttpModels.GuitarTabList.Request()
+				Data = new GuitarTabList.Request()
 				{
 					PageIndex = this.pageIndex,
 					CategoryId = Guid.Empty,

@@ -97,15 +97,15 @@ namespace LorvaRel.Knowledge
             // SelectedIndex picks the entry in categoryRequest.Data, so it relies on the tab
             // titles being built from that same list in the same order. With no categories
             // loaded there is nothing to fetch.
-            Guid? category_id = categoryRequest?.Data?[this.listCategory.SelectedIndex]?.Id;
-            if (category_id != null)
+            Guid? categoryId = categoryRequest?.Data?[this.listCategory.SelectedIndex]?.Id;
+            if (categoryId != null)
             {
                 var request = new ModelBase<KnowledgeList.Request>()
                 {
                     Data = new KnowledgeList.Request
                     {
                         PageIndex = pageIndex,
-                        CategoryId = category_id
+                        CategoryId = categoryId
                     }
                 };
                 var result = HttpClientExtensions.PostJson<ModelBase<KnowledgeList.Request>, APIResultModel<List<KnowledgeList.Result>>>
@@ -114,9 +114,9 @@ namespace LorvaRel.Knowledge
                 {
                     if (result.Data.Count > 0)
                     {
-                        foreach (KnowledgeList.Result o in result.Data)
+                        foreach (KnowledgeList.Result item in result.Data)
                         {
-                            this.knowledgeSource.Add(o);
+                            this.knowledgeSource.Add(item);
                         }
                         // The page index only advances when rows came back, so an empty page is
                         // asked for again on the next scroll.
