@@ -18,8 +18,8 @@ namespace LorvaRel.Library
         /// <param name="note">音符节拍分割</param>
         /// <param name="rhythm">节奏分割</param>
         /// <param name="effect">音效</param>
-        /// <param name="Config">节拍强弱配置</param>
-        public static byte[] BuildSound(int tempo, int beat, int note, int rhythm, string effect, List<LedState> Config)
+        /// <param name="config">节拍强弱配置</param>
+        public static byte[] BuildSound(int tempo, int beat, int note, int rhythm, string effect, List<LedState> config)
         {
             try
             {
@@ -27,23 +27,23 @@ namespace LorvaRel.Library
                 double tempoValue = 60 * 1000d / tempo / (note / 4d);
 
                 //拍子间隔
-                double MaxTime = beat * tempoValue;
+                double maxTime = beat * tempoValue;
 
                 Assembly assembly = typeof(App).GetTypeInfo().Assembly;
 
                 //拍子音数据
-                var beatData = new byte[SoundEffect.GetSampleSizeInBytes(TimeSpan.FromMilliseconds(MaxTime), 44100, SoundEffect.AudioChannels.Mono)];
+                var weakData = new byte[SoundEffect.GetSampleSizeInBytes(TimeSpan.FromMilliseconds(maxTime), 44100, SoundEffect.AudioChannels.Mono)];
 
-                var beatData1 = new byte[beatData.Length];
+                var littleStrongData = new byte[weakData.Length];
 
-                var beatData2 = new byte[beatData.Length];
+                var strongData = new byte[weakData.Length];
 
-                using Stream givenSourceStream1 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "1.wav");
-                using Stream givenSourceStream2 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "2.wav");
-                using Stream givenSourceStream3 = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "3.wav");
+                using Stream weakStream = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "1.wav");
+                using Stream littleStrongStream = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "2.wav");
+                using Stream strongStream = assembly.GetManifestResourceStream("LorvaRel.Resources.Metronome." + effect + "3.wav");
 
                 //每一拍的数据量
-                int step = WAVFile.Fix2(beatData.Length / beat);
+                int step = WAVFile.Fix2(weakData.Length / beat);
 
                 //小1/4节拍元素
                 rhythm++;
@@ -52,21 +52,21 @@ namespace LorvaRel.Library
                 for (int i = 0; i < beat; i++)
                 {
                     //判断每一拍的强弱
-                    switch (Config[i])
+                    switch (config[i])
                     {
                         case LedState.LittleStrong:
-                            BuildNote(givenSourceStream2, beatData1, rhythm, i, step);
+                            BuildNote(littleStrongStream, littleStrongData, rhythm, i, step);
                             break;
                         case LedState.Strong:
-                            BuildNote(givenSourceStream3, beatData2, rhythm, i, step);
+                            BuildNote(strongStream, strongData, rhythm, i, step);
                             break;
                         case LedState.Weak:
-                            BuildNote(givenSourceStream1, beatData, rhythm, i, step);
+                            BuildNote(weakStream, weakData, rhythm, i, step);
                             break;
                     }
                 }
 
-                byte[] list = WAVFile.MergeAudios(new List<byte[]> { beatData, beatData1, beatData2 }, 16);
+                byte[] list = WAVFile.MergeAudios(new List<byte[]> { weakData, littleStrongData, strongData }, 16);
                 WAVFile.AdjustSoundVolume(list);
 
                 return list;

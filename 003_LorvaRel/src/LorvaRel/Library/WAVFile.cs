@@ -20,9 +20,9 @@ namespace LorvaRel.Library
             var maxValue = Highest16BitSampleValue(datas);
             // Headroom scales with track count, e.g. max 20000 and two tracks gives 20000 - 16383
             // = 3617 and coef about 0.82.
-            var newMaxvalue = (short)(maxValue - (short.MaxValue / (short)datas.Count));
+            var newMaxValue = (short)(maxValue - (short.MaxValue / (short)datas.Count));
             // Silent tracks (peak 0) are mixed as they are.
-            double coef = maxValue == 0 ? 1 : Math.Abs(1.0 - ((double)newMaxvalue / (double)maxValue));
+            double coef = maxValue == 0 ? 1 : Math.Abs(1.0 - ((double)newMaxValue / maxValue));
             // Max throws on an empty list, and dividing by a count of zero would too, so at least
             // one track is required.
             var bytes = new byte[datas.Max(s => s.Length)];
@@ -151,7 +151,7 @@ namespace LorvaRel.Library
         {
             if (value % 2 != 0)
             {
-                return value -= 1;
+                return value - 1;
             }
             return value;
         }
