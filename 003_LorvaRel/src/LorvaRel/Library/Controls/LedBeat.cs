@@ -42,19 +42,19 @@ namespace LorvaRel.Library.Controls
                    var view = b as LedBeat;
                    view.ColumnDefinitions.Clear();
                    view.Children.Clear();
-                   var m = 0;
+                   var margin = 0;
                    // Fewer than six beats leaves room, so each light gets 20 units of side margin.
                    if (view.Config.Count < 6)
                    {
-                       m = 20;
+                       margin = 20;
                    }
                    for (var i = 0; i < view.Config.Count; ++i)
                    {
                        view.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-                       var ledBeat = view.BuildLedBeat(view.Config[i], false, m, i);
+                       var ledBeat = view.BuildLedBeat(view.Config[i], false, margin, i);
                        view.Children.Add(ledBeat);
 
-                       var ledBeatFoggy = view.BuildLedBeat(view.Config[i], true, m, i);
+                       var ledBeatFoggy = view.BuildLedBeat(view.Config[i], true, margin, i);
                        view.Children.Add(ledBeatFoggy);
                    }
                });
@@ -215,8 +215,8 @@ namespace LorvaRel.Library.Controls
             var timeWidth = 1.0 / beat;
             // Beat length in ms, scaled by note value: tempo 120 with a quarter note gives 500 ms,
             // an eighth note gives 250 ms.
-            var buatTime = 60 * 1000.0 / tempo / (note / 4.0);
-            var cycula = beat * buatTime;
+            var beatTime = 60 * 1000.0 / tempo / (note / 4.0);
+            var cycle = beat * beatTime;
             animation = new Animation();
             for (var i = 0; i < beat; ++i)
             {
@@ -233,7 +233,7 @@ namespace LorvaRel.Library.Controls
                     new Animation(
                         s => this.Children[index].Opacity = s, 1.0, 0.0));
                 // Repeats while IsEnabled is true, so Stop ends the loop by clearing it.
-                animation.Commit(this, "animation", (uint)buatTime, (uint)cycula, null, (x, y) => { }, () => IsEnabled);
+                animation.Commit(this, "animation", (uint)beatTime, (uint)cycle, null, (x, y) => { }, () => IsEnabled);
             }
         }
 

@@ -33,7 +33,7 @@ namespace LorvaRel.Library.Controls
 
             // Builds the track and pointer once, on the first size change, when Width and Height
             // are known.
-            SizeChanged += new EventHandler((s, e) =>
+            SizeChanged += (s, e) =>
             {
                 if (isFinish)
                     return;
@@ -78,14 +78,14 @@ namespace LorvaRel.Library.Controls
                 };
                 AbsoluteLayout.SetLayoutBounds(image, imageRect);
 
-                var listerner = new SwipeListener(image, this);
-                listerner.IsRealTime = true;
+                var listener = new SwipeListener(image, this);
+                listener.IsRealTime = true;
 
                 // Lowest pointer top, so the image bottom rests on the bottom edge.
                 maxHeight = Height - image.Height;
 
                 isFinish = true;
-            });
+            };
         }
 
         public void onBottomSwipe(View view, double x, double y)

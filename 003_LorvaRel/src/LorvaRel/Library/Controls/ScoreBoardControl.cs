@@ -88,44 +88,44 @@ namespace LorvaRel.Library.Controls
                 canvas.DrawLine(Spacing.ScoreLine, i * Spacing.ScoreLine, width, i * Spacing.ScoreLine, painter);
             }
             painter.Color = note;
-            float PostionX = 0;
-            float PostionY = 0;
+            float postionX = 0;
+            float postionY = 0;
 
             // Goes from value 11 down to 0, one slot left each time. The pitch drops half a
             // spacing only where the next note is a new letter. A sharp shares its natural's
             // height, so pairs like 10/9 sit on one y.
-            PostionX = left + elementWidth * 11;
-            PostionY = 3 * Spacing.ScoreLine;
-            DrawElement(canvas, 11, painter, PostionX, PostionY);
-            PostionX = PostionX - elementWidth;
-            PostionY = PostionY + Spacing.ScoreLine / 2;
-            DrawElement(canvas, 10, painter, PostionX, PostionY, true);
-            PostionX = PostionX - elementWidth;
-            DrawElement(canvas, 9, painter, PostionX, PostionY);
-            PostionX = PostionX - elementWidth;
-            PostionY = PostionY + Spacing.ScoreLine / 2;
-            DrawElement(canvas, 8, painter, PostionX, PostionY, true);
-            PostionX = PostionX - elementWidth;
-            DrawElement(canvas, 7, painter, PostionX, PostionY);
-            PostionX = PostionX - elementWidth;
-            PostionY = PostionY + Spacing.ScoreLine / 2;
-            DrawElement(canvas, 6, painter, PostionX, PostionY, true);
-            PostionX = PostionX - elementWidth;
-            DrawElement(canvas, 5, painter, PostionX, PostionY);
-            PostionX = PostionX - elementWidth;
-            PostionY = PostionY + Spacing.ScoreLine / 2;
-            DrawElement(canvas, 4, painter, PostionX, PostionY);
-            PostionX = PostionX - elementWidth;
-            PostionY = PostionY + Spacing.ScoreLine / 2;
-            DrawElement(canvas, 3, painter, PostionX, PostionY, true);
-            PostionX = PostionX - elementWidth;
-            DrawElement(canvas, 2, painter, PostionX, PostionY);
-            PostionX = PostionX - elementWidth;
-            PostionY = PostionY + Spacing.ScoreLine / 2;
+            postionX = left + elementWidth * 11;
+            postionY = 3 * Spacing.ScoreLine;
+            DrawElement(canvas, 11, painter, postionX, postionY);
+            postionX = postionX - elementWidth;
+            postionY = postionY + Spacing.ScoreLine / 2;
+            DrawElement(canvas, 10, painter, postionX, postionY, true);
+            postionX = postionX - elementWidth;
+            DrawElement(canvas, 9, painter, postionX, postionY);
+            postionX = postionX - elementWidth;
+            postionY = postionY + Spacing.ScoreLine / 2;
+            DrawElement(canvas, 8, painter, postionX, postionY, true);
+            postionX = postionX - elementWidth;
+            DrawElement(canvas, 7, painter, postionX, postionY);
+            postionX = postionX - elementWidth;
+            postionY = postionY + Spacing.ScoreLine / 2;
+            DrawElement(canvas, 6, painter, postionX, postionY, true);
+            postionX = postionX - elementWidth;
+            DrawElement(canvas, 5, painter, postionX, postionY);
+            postionX = postionX - elementWidth;
+            postionY = postionY + Spacing.ScoreLine / 2;
+            DrawElement(canvas, 4, painter, postionX, postionY);
+            postionX = postionX - elementWidth;
+            postionY = postionY + Spacing.ScoreLine / 2;
+            DrawElement(canvas, 3, painter, postionX, postionY, true);
+            postionX = postionX - elementWidth;
+            DrawElement(canvas, 2, painter, postionX, postionY);
+            postionX = postionX - elementWidth;
+            postionY = postionY + Spacing.ScoreLine / 2;
             // Values 1 and 0 fall below the staff and get a ledger line in the staff line colour.
-            DrawElement(canvas, 1, painter, PostionX, PostionY, true, line);
-            PostionX = PostionX - elementWidth;
-            DrawElement(canvas, 0, painter, PostionX, PostionY, false, line);
+            DrawElement(canvas, 1, painter, postionX, postionY, true, line);
+            postionX = postionX - elementWidth;
+            DrawElement(canvas, 0, painter, postionX, postionY, false, line);
 
             MusicPainter.DrawTreble(canvas, painter, note, Spacing.TrebleLeft + Spacing.ScoreLine, Spacing.ScoreLine * 3);
             // Repaints once more; the handler is unsubscribed by now, so this call does not loop.

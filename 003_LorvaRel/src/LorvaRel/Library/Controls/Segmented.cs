@@ -55,7 +55,7 @@ namespace LorvaRel.Library.Controls
                                                                               // they are.
                                                                               if (newValue != null && newValue.ToString().Contains(","))
                                                                               {
-                                                                                  segmented.ItemsSource = newValue.ToString().ToSplitString() as System.Collections.IEnumerable;
+                                                                                  segmented.ItemsSource = newValue.ToString().ToSplitString();
                                                                               }
                                                                           });
     }
