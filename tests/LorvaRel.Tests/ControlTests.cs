@@ -47,7 +47,7 @@ namespace LorvaRel.Tests
             var (phone, layout) = Showing(() => new AbsoluteLayout { Children = { new MaskTop() } });
             using var _ = phone;
             var mask = (MaskTop)layout.Children[0];
-            mask.OnHiiden += (s, e) => hidden++;
+            mask.OnHidden += (s, e) => hidden++;
             phone.OnMain(() =>
             {
                 mask.Show();

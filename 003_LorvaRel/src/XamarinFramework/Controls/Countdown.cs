@@ -34,7 +34,7 @@ namespace XamarinFramework.Controls
                     // Width sets both sides so the backdrop stays square and centred.
                     boxView.WidthRequest = (sender as Grid).Width;
                     boxView.HeightRequest = (sender as Grid).Width;
-                    boxView.CornerRadius = Device.RuntimePlatform == "Android" ? (sender as Grid).Width * 2 : (sender as Grid).Width / 2;
+                    boxView.CornerRadius = Device.RuntimePlatform == Device.Android ? (sender as Grid).Width * 2 : (sender as Grid).Width / 2;
                 });
             };
         }

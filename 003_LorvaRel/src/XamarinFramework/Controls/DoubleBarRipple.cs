@@ -31,7 +31,7 @@ namespace XamarinFramework.Controls
         {
             // IsEnabled doubles as the repeat flag for the animation started in Start.
             this.IsEnabled = false;
-            this.HorizontalOptions = HorizontalOptions = LayoutOptions.FillAndExpand;
+            this.HorizontalOptions = LayoutOptions.FillAndExpand;
             this.VerticalOptions = LayoutOptions.FillAndExpand;
             box1 = BuildBox();
             Grid.SetRow(box1, 0);
@@ -112,19 +112,17 @@ namespace XamarinFramework.Controls
         {
             // Boxes are input-transparent so taps reach the grid's recognizer. On iOS, a radius of
             // half the 100 size draws a circle.
-            var result = new BoxView()
+            return new BoxView()
             {
                 BackgroundColor = Color.White,
                 WidthRequest = 100,
                 HeightRequest = 100,
-                CornerRadius = Device.RuntimePlatform == "Android" ? 200 : 50,
+                CornerRadius = Device.RuntimePlatform == Device.Android ? 200 : 50,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Opacity = 0,
                 InputTransparent = true
             };
-
-            return result;
         }
 
         /// <summary>

@@ -35,9 +35,9 @@ namespace XamarinFramework.Controls
                 Command = new Command(() =>
                 {
                     Hidden();
-                    // Only a tap on the mask raises OnHiiden, with a null sender; calling Hidden
+                    // Only a tap on the mask raises OnHidden, with a null sender; calling Hidden
                     // directly raises nothing.
-                    OnHiiden?.Invoke(null, null);
+                    OnHidden?.Invoke(null, null);
                 })
             });
         }
@@ -63,6 +63,6 @@ namespace XamarinFramework.Controls
             IsVisible = false;
         }
 
-        public event EventHandler OnHiiden;
+        public event EventHandler OnHidden;
     }
 }

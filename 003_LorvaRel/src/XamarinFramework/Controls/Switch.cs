@@ -31,13 +31,12 @@ namespace XamarinFramework.Controls
             Color = Color.FromHex("#FFf9ed48");
             FontColor = Color.FromHex("#FFd58a05");
             SelectionTextColor = Color.FromHex("#fdd000");
-            var _selectionIndicatorSettings = new SelectionIndicatorSettings()
+            SelectionIndicatorSettings = new SelectionIndicatorSettings()
             {
                 CornerRadius = 12,
                 Position = SelectionIndicatorPosition.Fill,
                 Color = Color.Black
             };
-            SelectionIndicatorSettings = _selectionIndicatorSettings;
             // Two comma-separated labels give segment 0 for off and segment 1 for on, matching the
             // index rule in IsToggled.
             Items = "关,开";
@@ -51,7 +50,7 @@ namespace XamarinFramework.Controls
         public static readonly BindableProperty IsToggledProperty = BindableProperty.Create(propertyName: nameof(IsToggled), returnType: typeof(bool), declaringType: typeof(Switch), defaultValue: false, defaultBindingMode: BindingMode.TwoWay, propertyChanged: (bindable, oldvalue, newValue) =>
         {
             var model = (Switch)bindable;
-            if ((bool)newValue == true)
+            if ((bool)newValue)
             {
                 model.SelectedIndex = 1;
             }
@@ -83,7 +82,7 @@ namespace XamarinFramework.Controls
             // empty default therefore shows none.
             if (newValue != null && newValue.ToString().Contains(","))
             {
-                ((SfSegmentedControl)model).ItemsSource = newValue.ToString().ToSplitString();
+                model.ItemsSource = newValue.ToString().ToSplitString();
                 return;
             }
         });

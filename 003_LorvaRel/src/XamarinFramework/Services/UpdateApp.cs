@@ -26,7 +26,7 @@ namespace XamarinFramework.Services
             var model = new CheckUpdateModel()
             {
                 Version = AppInfo.VersionString,
-                Platform = Device.RuntimePlatform == "Android" ? DevicePlatform.Android.ToString() : DevicePlatform.iOS.ToString(),
+                Platform = Device.RuntimePlatform == Device.Android ? DevicePlatform.Android.ToString() : DevicePlatform.iOS.ToString(),
             };
             UpdateInfo = url.PostJson<CheckUpdateModel, UpdateModel>(model);
             // A null reply, or one without IsNewVersion, shows no prompt; the reply is still
