@@ -118,10 +118,7 @@ namespace LorvaRel.Models
                 Data.Add(new Tempo() { Data = "5-4-4-3-1-2" });
                 Data.Add(new Tempo() { Data = "5-0-3-0-2-0-3-2-1-0-2-0" });
 
-                // Every listN below is the same Data list, so each strum pattern is appended to
-                // Data after the fingerpicking entries.
-                var list1 = Data;
-
+                // Each strum pattern below is appended to Data after the fingerpicking entries.
                 Tempo tempo = new Tempo();
                 tempo.IsStrum = true;
                 // Each strum step lists its strings, then a ',' and the negative strum code; no '-'
@@ -135,8 +132,7 @@ namespace LorvaRel.Models
                 $"1,2,3,{(int)StrumType.DownWithCut}-" +
                 $"1,2,3,{(int)StrumType.Up}";
 
-                list1.Add(tempo);
-                var list2 = Data;
+                Data.Add(tempo);
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
@@ -149,9 +145,8 @@ namespace LorvaRel.Models
                 $"5,4,3,{(int)StrumType.Down}-0-" +
                 $"3,2,1,{(int)StrumType.Down}-0-" +
                 $"5,4,3,{(int)StrumType.Down}-0";
-                list2.Add(tempo);
+                Data.Add(tempo);
 
-                var list3 = Data;
                 tempo = new Tempo();
 
                 tempo.IsStrum = true;
@@ -166,9 +161,8 @@ namespace LorvaRel.Models
                 $"3,2,1,{(int)StrumType.Down}-" +
                 $"3,2,1,{(int)StrumType.Up}";
 
-                list3.Add(tempo);
+                Data.Add(tempo);
 
-                var list4 = Data;
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
@@ -187,9 +181,8 @@ namespace LorvaRel.Models
                 $"3,2,1,{(int)StrumType.Down}-" +
                 $"3,2,1,{(int)StrumType.Up}";
 
-                list4.Add(tempo);
+                Data.Add(tempo);
 
-                var list5 = Data;
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
@@ -201,9 +194,8 @@ namespace LorvaRel.Models
                 $"3,2,1,{(int)StrumType.Up}-" +
                 $"3,2,1,{(int)StrumType.Down}-" +
                 $"3,2,1,{(int)StrumType.Up}";
-                list5.Add(tempo);
+                Data.Add(tempo);
 
-                var list6 = Data;
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
@@ -220,8 +212,7 @@ namespace LorvaRel.Models
                 $"3,2,1,{(int)StrumType.Down}-" +
                 $"3,2,1,{(int)StrumType.Up}";
 
-                list6.Add(tempo);
-                var list7 = Data;
+                Data.Add(tempo);
 
                 tempo = new Tempo();
                 tempo.IsStrum = true;
@@ -238,9 +229,8 @@ namespace LorvaRel.Models
                 $"3,2,1,{(int)StrumType.Up}-" +
                 $"3,2,1,{(int)StrumType.Down}";
 
-                list7.Add(tempo);
+                Data.Add(tempo);
 
-                var list8 = Data;
                 tempo = new Tempo();
                 tempo.IsStrum = true;
                 tempo.Data = $"3,2,1,{(int)StrumType.Down}-0-0-0-" +
@@ -252,8 +242,7 @@ namespace LorvaRel.Models
                 $"3,2,1,{(int)StrumType.Down}-" +
                 $"3,2,1,{(int)StrumType.Up}";
 
-                list8.Add(tempo);
-                var list9 = Data;
+                Data.Add(tempo);
                 tempo = new Tempo();
                 tempo.IsStrum = true;
                 tempo.Data = $"3,2,1,{(int)StrumType.Down}-0-" +
@@ -263,9 +252,8 @@ namespace LorvaRel.Models
                 $"3,2,1,{(int)StrumType.Up}-" +
                 $"3,2,1,{(int)StrumType.Down}-" +
                 $"3,2,1,{(int)StrumType.Up}";
-                list9.Add(tempo);
+                Data.Add(tempo);
 
-                var list10 = Data;
                 tempo = new Tempo();
                 tempo.IsStrum = true;
                 tempo.Data = $"5,4,3,{(int)StrumType.Down}-" +
@@ -281,7 +269,7 @@ namespace LorvaRel.Models
                 $"1,2,3,{(int)StrumType.Up}-" +
                 $"1,2,3,{(int)StrumType.Down}";
 
-                list10.Add(tempo);
+                Data.Add(tempo);
             }
             catch (Exception)
             {
@@ -327,7 +315,7 @@ namespace LorvaRel.Models
                     {
                         // int.Parse throws on an empty part, so a trailing '-' or ",," in Data
                         // makes Chord throw.
-                        var list = line.Split(',').Select(s => { return int.Parse(s); });
+                        var list = line.Split(',').Select(int.Parse);
                         steps.Add(list.ToList());
                     }
 
