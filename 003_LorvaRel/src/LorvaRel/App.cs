@@ -14,7 +14,7 @@ namespace LorvaRel
     public partial class App : Xamarin.Forms.Application
     {
         IUpdateApp update = DependencyService.Get<IUpdateApp>();
-        IDialogs dialogs = Xamarin.Forms.DependencyService.Get<IDialogs>();
+        IDialogs dialogs = DependencyService.Get<IDialogs>();
         public App()
         {
             SyncfusionLicenseProvider.RegisterLicense("YOUR-SYNCFUSION-LICENSE-KEY");
@@ -26,7 +26,7 @@ namespace LorvaRel
             {
                 System.Reflection.Assembly.GetExecutingAssembly().CopyFileFromAssembly(Config.BaseDBNameSource, Config.BaseDbName);
             }
-            Framework.Extensions.HttpClientExtensions.Init(Config.ApiBase, (s, message)=> {
+            HttpClientExtensions.Init(Config.ApiBase, (s, message)=> {
                 dialogs.Toast("网络错误:" + s.ToString());
             },e=> {
                 dialogs.Toast("请求错误:" + e.ToString());

@@ -83,13 +83,13 @@ namespace System
                 // Null, not an empty list, when nothing is selected.
                 return null;
             }
-            List<int> observable = new List<int>();
+            List<int> indexes = new List<int>();
             var list = listView.ItemsSource as IList;
             foreach (var  item in listView.SelectedItems)
             {
-                observable.Add(list.IndexOf(item));
+                indexes.Add(list.IndexOf(item));
             }
-            return observable;
+            return indexes;
         }
     }
 }
