@@ -71,7 +71,6 @@ namespace LorvaRel.GuitarTab
 
 							ScoreRenderer renderer = new ScoreRenderer(new LayoutSetting((float)DeviceDisplay.MainDisplayInfo.Width));
 
-							var images = new List<SKImage>();
 							renderer.PreRender += r => { };
 							renderer.PartialRenderFinished += r =>
 							{
