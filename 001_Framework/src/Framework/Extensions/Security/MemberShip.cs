@@ -61,21 +61,21 @@ namespace Framework.Extensions.Security {
         /// <param name="pwdlen">密码长度</param>
         /// <returns></returns>
         public static string MakePassword(int pwdlen) {
-            string str = "abcdefghijklmnopqrstuvwxyz~!@#$%^&*()_+|0123456789~!@#$%^&*()_+|ABCDEFGHIJKLMNOPQRSTUVWXYZ~!@#$%^&*()_+|";
-            string tmp = "";
-            if (pwdlen > str.Length) {
-                return "长度过长！" + str.Length;
+            string chars = "abcdefghijklmnopqrstuvwxyz~!@#$%^&*()_+|0123456789~!@#$%^&*()_+|ABCDEFGHIJKLMNOPQRSTUVWXYZ~!@#$%^&*()_+|";
+            string password = "";
+            if (pwdlen > chars.Length) {
+                return "长度过长！" + chars.Length;
             }
             using (var rd = new RNGCryptoServiceProvider()) {
                 var buffer = new byte[4];
                 var k = 0;
                 for (var i = 0; i < pwdlen; i++) {
                     rd.GetBytes(buffer);
-                    k = (int)(BitConverter.ToUInt32(buffer, 0) % (uint)str.Length);
-                    tmp += str[k];
+                    k = (int)(BitConverter.ToUInt32(buffer, 0) % (uint)chars.Length);
+                    password += chars[k];
                 }
             }
-            return tmp;
+            return password;
         }
     }
 }
