@@ -67,7 +67,7 @@ namespace LorvaRel.Library.Controls
                 return;
             }
 
-            using var painter = Framework.Extensions.SkiaSharpExtensions.InitPaint();
+            using var painter = SkiaSharpExtensions.InitPaint();
             painter.Style = SKPaintStyle.Fill;
             // Splits the space after the clef into 13 slots, so the slot for value 11 at left + 11
             // * elementWidth still fits before the right bar line.
