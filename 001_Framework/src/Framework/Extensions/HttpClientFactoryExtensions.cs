@@ -600,7 +600,7 @@ namespace Framework.Extensions
                 {
                     // Each text field becomes its own part, named by its key and encoded as
                     // UTF-8.
-                    ByteArrayContent dataConent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]))
+                    ByteArrayContent dataContent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]))
                     {
                         Headers =
                         {
@@ -610,7 +610,7 @@ namespace Framework.Extensions
                             }
                         }
                     };
-                    content.Add(dataConent);
+                    content.Add(dataContent);
                 }
 
                 //文件参数加入请求
@@ -679,7 +679,7 @@ namespace Framework.Extensions
                     //文本参数加入请求
                     foreach (var key in entity.Keys)
                     {
-                        ByteArrayContent dataConent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]))
+                        ByteArrayContent dataContent = new ByteArrayContent(Encoding.UTF8.GetBytes(entity[key]))
                         {
                             Headers =
                             {
@@ -689,7 +689,7 @@ namespace Framework.Extensions
                                 }
                             }
                         };
-                        content.Add(dataConent);
+                        content.Add(dataContent);
                     }
 
                     //文件参数加入请求
