@@ -76,7 +76,7 @@ namespace System
         /// </summary>
         /// <param name="listView"></param>
         /// <returns></returns>
-        public static List<int> GetSelectedIndexs(this SfListView listView)
+        public static List<int> GetSelectedIndexes(this SfListView listView)
         {
             if (listView.SelectedItem == null)
             {
