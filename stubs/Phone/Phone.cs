@@ -383,9 +383,11 @@ namespace Phone
             return image.Encode(SKEncodedImageFormat.Png, 100).ToArray();
         }
 
+        /// <summary>The image's bytes, read off the main loop that the source's own awaits come back to; null when it has no stream.</summary>
         static byte[] Read(IStreamImageSource source)
         {
-            using var stream = source.GetStreamAsync().GetAwaiter().GetResult();
+            using var stream = System.Threading.Tasks.Task.Run(() => source.GetStreamAsync()).GetAwaiter().GetResult();
+            if (stream == null) return null;
             using var copy = new MemoryStream();
             stream.CopyTo(copy);
             return copy.ToArray();
